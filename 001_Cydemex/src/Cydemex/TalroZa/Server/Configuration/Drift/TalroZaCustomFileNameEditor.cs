@@ -1,0 +1,29 @@
+using System.Drawing.Design;
+using System.Windows.Forms.Design;
+
+namespace Cydemex.TalroZa.Server.Configuration.Drift
+{
+    /// <summary>
+    /// Represents a custom type editor that displays in the property grid and allows to setting the specific varsionpath.
+    /// </summary>
+    /// <remarks>
+    /// This class supports the infrastructure and is not intended to be used directly from your code.
+    /// </remarks>
+    public class TalroZaCustomFileNameEditor : FileNameEditor
+    {
+        #region Overrides of FileNameEditor
+
+        /// <summary>
+        /// The filter limits the choice to a file named exactly TalroZa.exe.
+        /// </summary>
+        protected override void InitializeDialog(System.Windows.Forms.OpenFileDialog openFileDialog)
+        {
+            base.InitializeDialog(openFileDialog);
+
+            openFileDialog.Filter = "TalroZa.exe|TalroZa.exe";
+            openFileDialog.Title = "Ange filen TalroZa.exe för vald version";
+        }
+
+        #endregion
+    }
+}
