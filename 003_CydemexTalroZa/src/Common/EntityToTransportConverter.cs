@@ -204,8 +204,10 @@ namespace Cydemex.TalroZa.Common
 						column.DataType = propertyType;
 
 						// Identifying and primary key are exclusive here. An identifying column is
-						// never marked as a key, even if IsPrimaryKey is set.
+						// never marked as a key, even if IsPrimaryKey is set. It holds the
+						// referenced object's UniqueID, so it is a string column.
 						if (attribute.IdentifyingConversion) {
+							column.DataType = typeof(string);
 							column.ExtendedProperties.Add(IDENTIFYING_EXTENDED_PROPERTY, IDENTIFYING_EXTENDED_PROPERTY);
 						} else if (attribute.IsPrimaryKey) {
 							column.AllowDBNull = false;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cydemex.TalroZa.Tools.Settings;
+using Cydemex.TalroZa.Server.Tools.Common;
 using System.Threading;
 
 namespace Cydemex.TalroZa.Common.Threading

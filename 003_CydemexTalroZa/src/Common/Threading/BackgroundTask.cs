@@ -1,3 +1,4 @@
+using Cydemex.TalroZa.Server.Tools.Common;
 namespace Cydemex.TalroZa.Common.Threading
 {
     /// <summary>

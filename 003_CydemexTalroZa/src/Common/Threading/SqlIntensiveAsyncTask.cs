@@ -8,6 +8,16 @@ namespace Cydemex.TalroZa.Common.Threading
 	/// </summary>
 	public class SqlIntensiveAsyncTask : ConnectionBoundedAsyncTaskBase
 	{
+		public SqlIntensiveAsyncTask(string Name, EnumAktivtSystem AktivtSystem, System.Guid ConnectionGuid, string MetaData, OnTaskStartDelegate targetdelegate, ThreadPoolManager.TaskCostDelegate costdelegate) :
+			this(Name, AktivtSystem, ConnectionGuid, MetaData, targetdelegate, null, costdelegate)
+		{
+		}
+
+		public SqlIntensiveAsyncTask(string Name, EnumAktivtSystem AktivtSystem, System.Guid ConnectionGuid, string MetaData, OnTaskStartDelegate targetdelegate, OnTaskCompletedDelegate callbackdelegate, ThreadPoolManager.TaskCostDelegate costdelegate) :
+			base(Name, AktivtSystem, ConnectionGuid, MetaData, targetdelegate, callbackdelegate, costdelegate)
+		{
+		}
+
 		protected override int GetNumberOfThreads()
 		{
 			if (m_AktivtSystem != EnumAktivtSystem.Test)

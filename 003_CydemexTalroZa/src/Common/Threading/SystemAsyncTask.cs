@@ -1,4 +1,5 @@
 using System;
+using Cydemex.TalroZa.Server.Tools.Common;
 
 namespace Cydemex.TalroZa.Common.Threading
 {

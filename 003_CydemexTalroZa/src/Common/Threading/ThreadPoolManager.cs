@@ -4,10 +4,8 @@ using System.Threading;
 using System.Data.SqlClient;
 using Cydemex.TalroZa.Server.Diagnostics;
 using System.Globalization;
-using Cydemex.TalroZa.Server.Tools.sql;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
-using Cydemex.TalroZa.Server.Persistence.CrossPlatform.Dal;
 
 namespace Cydemex.TalroZa.Common.Threading
  { 
@@ -194,6 +192,7 @@ namespace Cydemex.TalroZa.Common.Threading
                     if (t != null)
                         {
                         taskToDO.Remove(t);
+                        t.ExecutionDone = true;
                         }
                     else
                         {
@@ -222,12 +221,18 @@ namespace Cydemex.TalroZa.Common.Threading
             {
             lock (this)
                 {
-                // Returns false when the job is not in the started list, so a job that already
-                // stopped is reported as not unregistered.
+                // A started job is dropped from the started list and a queued job from the queue;
+                // a queued job never runs, so it is done at once. Returns false when the job is in
+                // neither list, so a job that already stopped is reported as not unregistered.
                 bool ACTION = WorkerThreadFinnished(t);
                 if (ACTION)
                     {
                     taskStarted.Remove(t);
+                    }
+                else if (taskToDO.Remove(t))
+                    {
+                    t.ExecutionDone = true;
+                    ACTION = true;
                     }
                 return ACTION;
                 }
@@ -711,9 +716,8 @@ namespace Cydemex.TalroZa.Common.Threading
             /// <returns></returns>
             public bool Join()
                 {
-                // Also returns at once when the job never got a thread, so a job still in the
-                // queue counts as done.
-                while (CurrentThread != null && !ExecutionDone)
+                // A job still in the queue is waited for too; an aborted queued job is done.
+                while (!ExecutionDone)
                     {
                     Thread.Sleep(100);
                     }
@@ -732,7 +736,7 @@ namespace Cydemex.TalroZa.Common.Threading
                     // Time is counted in 100 ms steps rather than measured, so a timeout below 100
                     // still gets one check.
                     milliseconds += 100;
-                    bool go = CurrentThread != null && !ExecutionDone;
+                    bool go = !ExecutionDone;
                     if  (go)
                         {
                         Thread.Sleep(100);

@@ -95,7 +95,7 @@ namespace Cydemex.TalroZa.Common.Pageing.SearchDomain
             
             // The duplicate check runs before the new array is stored, so a rejected call leaves
             // Urval unchanged.
-            var sel = FindByMappingKey(mappingKey);
+            var sel = _urval == null ? null : FindByMappingKey(mappingKey);
             if (sel != null)
                 throw new Exception("Det finns redan ett urval med denna mappning.");
             

@@ -32,7 +32,7 @@ namespace Cydemex.TalroZa.Server.Common.Utilities
 				}
 				else if (img.Height > height)
 				{
-					width = gaps * height;
+					width = height / gaps;
 					isChanged = true;
 				}
 			}
