@@ -36,7 +36,7 @@ internal class CustomerLoader
 				CustomerSettings customer = new CustomerSettings(dbCustomer, false);
 				// Customers and connections both look up their settings in the same lookup, keyed
 				// by their own Configurations key.
-				customer.ConfigurationSettings.LoadSettings(dbConfigurationsSettings[dbCustomer.ConfigurationsReference.EntityKey]);
+				customer.ConfigurationSettings.ApplySettings(dbConfigurationsSettings[dbCustomer.ConfigurationsReference.EntityKey]);
 				customers.Add(customer);
 
 				// A customer without connections gets an empty lookup group and so an empty list,
@@ -46,7 +46,7 @@ internal class CustomerLoader
 				foreach (Connections dbConnection in customerConnections)
 				{
 					ConnectionSettings connection = new ConnectionSettings(dbConnection, false);
-					connection.ConfigurationSettings.LoadSettings(dbConfigurationsSettings[dbConnection.ConfigurationsReference.EntityKey]);
+					connection.ConfigurationSettings.ApplySettings(dbConfigurationsSettings[dbConnection.ConfigurationsReference.EntityKey]);
 					customer.Connections.Add(connection);
 				}
 			}

@@ -1,4 +1,5 @@
 using System;
+using Cydemex.TalroZa.Server.Configuration;
 using System.Data.Common;
 using System.Data.EntityClient;
 using System.Data.SqlServerCe;

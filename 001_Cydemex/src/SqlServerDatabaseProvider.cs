@@ -1,4 +1,5 @@
 using System;
+using Cydemex.TalroZa.Server.Configuration;
 using System.Data.SqlClient;
 using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings;
 using System.Data.EntityClient;
@@ -76,7 +77,7 @@ class SqlServerDatabaseProvider : ConfigurationDatabaseProvider {
     public override bool DatabaseExits() {
         bool dbExists = false;
         try {
-            using (SqlConnection dbConnection = new SqlConnection(AdministrationDatabaseSetting.a().ToString())) {
+            using (SqlConnection dbConnection = new SqlConnection(AdministrationDatabaseSetting.GetSqlConnectionStringBuilder().ToString())) {
                 dbConnection.Open();
                 using (DbCommand dbCommand = dbConnection.CreateCommand()) {
                     dbCommand.CommandText = "SELECT * FROM DatabaseVersion";

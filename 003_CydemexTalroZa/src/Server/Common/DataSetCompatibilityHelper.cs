@@ -135,7 +135,7 @@ namespace Cydemex.TalroZa.Server.Common
 					case DataRowState.Deleted: break;
 					default:
 						object oldValue = row[column];
-						row[NewColumnName] = Convert.ChangeType(oldValue, newDataType);
+						row[NewColumnName] = oldValue == DBNull.Value ? oldValue : Convert.ChangeType(oldValue, newDataType);
 						break;
 				}
 			}

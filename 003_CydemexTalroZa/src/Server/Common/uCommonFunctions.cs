@@ -25,6 +25,8 @@ namespace Cydemex.TalroZa.Server.Common
 
         public static string DecryptPassword(string value)
         {
+            if (string.IsNullOrEmpty(value))
+                return string.Empty;
             return new CryptoSecurity(EnumCryptoAlgorithm.caRijndael).Decrypt(value, StoredPasswordKey);
         }
 

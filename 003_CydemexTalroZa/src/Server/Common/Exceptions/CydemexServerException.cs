@@ -27,4 +27,19 @@ namespace Cydemex.TalroZa.Server.Common.Exceptions
 		Fel,
 		Varning
 	}
+
+	/// <summary>
+	/// A transaction chosen as deadlock victim that the repeater gave up on
+	/// </summary>
+	[Serializable]
+	public class DeadlockVicitimRepeaterException : CydemexServerException
+	{
+		public DeadlockVicitimRepeaterException() : base() { }
+
+		public DeadlockVicitimRepeaterException(string message) : base(message) { }
+
+		public DeadlockVicitimRepeaterException(string message, Exception innerException) : base(message, innerException) { }
+
+		protected DeadlockVicitimRepeaterException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+	}
 }

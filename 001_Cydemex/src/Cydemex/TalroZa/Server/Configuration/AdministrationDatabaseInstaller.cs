@@ -53,7 +53,7 @@ namespace Cydemex.TalroZa.Server.Configuration
             bool retVal = false;
             try
             {
-                using (SqlConnection sqlConn = new SqlConnection(this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder().ConnectionString))
+                using (SqlConnection sqlConn = new SqlConnection(this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder().ConnectionString))
                 {
                     sqlConn.Open();
                     using (DbCommand cmd = sqlConn.CreateCommand())
@@ -102,7 +102,7 @@ namespace Cydemex.TalroZa.Server.Configuration
             commandText.AppendLine("drop database " + tempDatabaseName);
 
 
-            SqlConnectionStringBuilder sqlConnectionStringBuilder = administrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+            SqlConnectionStringBuilder sqlConnectionStringBuilder = administrationDatabaseSettings.GetSqlConnectionStringBuilder();
             sqlConnectionStringBuilder.ConnectTimeout = 10;
             // Creating and dropping a database has to be done from outside it, so the batch runs
             // against master rather than the configured catalog.
@@ -164,7 +164,7 @@ namespace Cydemex.TalroZa.Server.Configuration
             {
                 if (!TestConnection())
                 {
-                    SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+                    SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder();
                     // An empty catalog connects to the login's default database, because the
                     // target database does not exist yet.
                     sqlConnectionStringBuilder.InitialCatalog = "";
@@ -236,7 +236,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                 {
                     try
                     {
-                        SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+                        SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder();
                         sqlConnectionStringBuilder.ConnectTimeout = 10;
                         using (DbConnection conn = new SqlConnection(sqlConnectionStringBuilder.ConnectionString))
                         {
@@ -277,7 +277,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                                 cmd.ExecuteNonQuery();
                             }
                         }
-                        sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+                        sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder();
                         // The drop connection must not use the database being dropped, so it uses
                         // the login's default catalog.
                         sqlConnectionStringBuilder.InitialCatalog = "";
@@ -329,7 +329,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                     catch
                     {
                     }
-                    SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+                    SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder();
 
                     using (DbConnection conn = new SqlConnection(sqlConnectionStringBuilder.ConnectionString))
                     {
@@ -425,7 +425,7 @@ namespace Cydemex.TalroZa.Server.Configuration
 
                 StringBuilder errors = new StringBuilder();
 
-                SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.UserInstanceConnectionStringBuilder();
+                SqlConnectionStringBuilder sqlConnectionStringBuilder = this.AdministrationDatabaseSettings.GetSqlConnectionStringBuilder();
                 using (DbConnection conn = new SqlConnection(sqlConnectionStringBuilder.ConnectionString))
                 {
                     conn.Open();

@@ -89,7 +89,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                 // Takes the timestamp from the stored record so later CheckForDatabaseChanges
                 // calls compare against what the database holds.
                 this.DateChanged = entity.DateChanged ?? DateTime.MinValue;
-                ConfigurationSettings.SaveConfig();
+                ConfigurationSettings.LoadSettings();
             }
         }
 
@@ -102,7 +102,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                 db.Save();
             }
 
-            ConfigurationSettings.CleanUpConfigurations();
+            ConfigurationSettings.SaveSettings();
         }
 
         protected internal override void Delete()

@@ -1,4 +1,4 @@
-using Cydemex.TalroZa.Common.InterfaceDefinedExtractor;
+using static Cydemex.TalroZa.Common.InterfaceDefinedExtractor;
 using System.Xml.Serialization;
 
 namespace Cydemex.TalroZa.Server.Configuration.Batch

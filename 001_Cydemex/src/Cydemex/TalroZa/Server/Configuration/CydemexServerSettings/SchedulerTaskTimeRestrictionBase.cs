@@ -20,6 +20,8 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
         /// </summary>
         private DateTime m_starttime = DateTime.Now.Date.AddMinutes(1);
         private DateTime m_endtime = DateTime.Now.Date.AddHours(6);
+        private bool m_startSet;
+        private bool m_endSet;
 
         public SchedulerTaskTimeRestrictionBase()
         {
@@ -32,13 +34,15 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
         public DateTime StartTime
         {
             get { return m_starttime; }
-            // Checks against the other end right after assigning. A value that throws has already
-            // been stored, so setting the ends in the wrong order can fail even when the final
-            // pair is valid.
+            // Checks against the other end right after assigning, once that end has been set, so
+            // a window read from XML is not compared with the default end. A value that throws
+            // has already been stored.
             set
             {
                 m_starttime = value;
-                ValidateDate();
+                m_startSet = true;
+                if (m_endSet)
+                    ValidateDate();
             }
         }
 
@@ -52,7 +56,9 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
             set
             {
                 m_endtime = value;
-                ValidateDate();
+                m_endSet = true;
+                if (m_startSet)
+                    ValidateDate();
             }
         }
 

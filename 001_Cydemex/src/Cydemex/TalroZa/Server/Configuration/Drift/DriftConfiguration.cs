@@ -1,5 +1,4 @@
 using System;
-using Cydemex.TalroZa.Utilities.Configuration;
 
 
 namespace Cydemex.TalroZa.Server.Configuration.Drift

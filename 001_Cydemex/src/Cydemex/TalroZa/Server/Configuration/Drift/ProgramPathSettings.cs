@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cydemex.TalroZa.Utilities.Configuration;
 
 namespace Cydemex.TalroZa.Server.Configuration.Drift
 {

@@ -570,7 +570,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
             exporting = true;
 
             // Cydemex server connection manager
-            CydemexServerSettings.ConfigurationManager configurationManager = CydemexServerSettings.ConfigurationManager.GetConfigurationManager();
+            CydemexServerSettings.ConfigurationManager configurationManager = (CydemexServerSettings.ConfigurationManager)CydemexServerSettings.ConfigurationManager.GetConfigurationManager();
             configurationManager.CydemexServerConnectionManager.SaveSettingsToFile();
 
             // Cydemex application remoting manager

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml.Serialization;
 using Cydemex.TalroZa.Server.Common;
-using Cydemex.TalroZa.Server.Management;
+using Cydemex.TalroZa.Server.Configuration.Management;
 using Model = Cydemex.TalroZa.Server.Configuration.Data.Model;
 
 namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
@@ -116,7 +116,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 			Boolean reportErrorToCydemex,
 			Boolean runScheduler)
 		{
-			_guid = guid;
+			ID = guid;
 			_name = name;
 			_description = description;
 			_server = server;
@@ -159,7 +159,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 		{
 			fillInEntityObject(entity);
 			if (loadSettings)
-				this.ConfigurationSettings.Load();
+				this.ConfigurationSettings.LoadSettings();
 		}
 
 		#endregion Constructors
@@ -350,7 +350,9 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 		public ConnectionSchedulerSettings SchedulerSettings
 		{
 			get { return this.ConfigurationSettings.GetSetting<ConnectionSchedulerSettings>(); }
-			set { this.ConfigurationSettings.SetSetting(value); }
+			// The scheduler settings read RunScheduler from their owner, so one read from the
+			// settings file is handed this connection.
+			set { value.ConfigurationItem = this; this.ConfigurationSettings.SetSetting(value); }
 		}
 		#endregion
 
@@ -508,7 +510,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 					// conflict is not a deadlock, so it is not retried.
 					db.RunWithDeadlockRepeat(5, () =>
 						{
-							var item2Exclude = CompiledQueries.ConnectionSummariesByHostHeaderQuery.Invoke(db, this).ToArray();
+							var item2Exclude = CompiledQueries.ConnectionSummariesByHostHeaderQuery.Invoke(db, ID, Server, Database, HostHeader).ToArray();
 							if (item2Exclude.Length > 0)
 							{
 								var errorBuilder = new System.Text.StringBuilder();
@@ -520,7 +522,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 								{
 									errorBuilder.AppendFormat("- {0} [{1}]\n", item.Name, item.ID);
 								}
-								throw new Management.ConfigurationException(errorBuilder.ToString());
+								throw new ConfigurationException(errorBuilder.ToString());
 							}
 						});
 				}
@@ -537,7 +539,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 				{
 					db.RunWithDeadlockRepeat(5, () =>
 					{
-						var item2Exclude = CompiledQueries.ConnectionSummariesBySchedulerQuery.Invoke(db, this).ToArray();
+						var item2Exclude = CompiledQueries.ConnectionSummariesBySchedulerQuery.Invoke(db, ID, Server, Database).ToArray();
 						if (item2Exclude.Length > 0)
 						{
 							var errorBuilder = new System.Text.StringBuilder();
@@ -547,7 +549,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 							{
 								errorBuilder.AppendFormat("- {0} [{1}]\n", item.Name, item.ID);
 							}
-							throw new Management.ConfigurationException(errorBuilder.ToString());
+							throw new ConfigurationException(errorBuilder.ToString());
 						}
 					});
 				}
@@ -585,14 +587,14 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 				}
 				catch (Exception alloEx)
 				{
-					throw new Management.ConfigurationException(
+					throw new ConfigurationException(
 						string.Format("Konfigurationsfel för databasanslutning {0} [{1}]:\n{2}",
 						this.Name, this.ID, alloEx.Message), alloEx);
 				}
 			}
 			catch (Exception ex)
 			{
-				throw new Management.ConfigurationException(ex.Message, ex);
+				throw new ConfigurationException(ex.Message, ex);
 			}
 		}
 
@@ -671,7 +673,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 				var customer = (from item in db.Customers where item.ID == customerID select item).FirstOrDefault();
 				if (customer == null)
 				{
-					throw new Management.ConfigurationException(String.Format("Det gick inte att hitta någon kund med id {0}.", customerID));
+					throw new ConfigurationException(String.Format("Det gick inte att hitta någon kund med id {0}.", customerID));
 				}
 
 				// ID is assigned before CreateConfigurations so the configuration row and this
@@ -727,7 +729,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 			}
 			// Sub-settings are saved only after db.Save has committed the connection row, so the
 			// configuration they belong to already exists when they are written.
-			this.ConfigurationSettings.Save();
+			this.ConfigurationSettings.SaveSettings();
 		}
 
 		/// <summary> Raderar anslutningsinställningarna </summary>
@@ -888,9 +890,16 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 		/// </summary>
 		private static class CompiledQueries
 		{
-			internal static readonly Func<ConfigurationDatabase, Guid, IQueryable<Model.Connections>> ConnectionsByIdQuery;
-			internal static readonly Func<ConfigurationDatabase, ConnectionSettings, IQueryable<ConnectionSummary>> ConnectionSummariesByHostHeaderQuery;
-			internal static readonly Func<ConfigurationDatabase, ConnectionSettings, IQueryable<ConnectionSummary>> ConnectionSummariesBySchedulerQuery;
+			internal static readonly Func<ConfigurationDatabase, Guid, IQueryable<Model.Connections>> ConnectionsByIdQuery =
+				System.Data.Objects.CompiledQuery.Compile((ConfigurationDatabase db, Guid id) => db.Connections.Where(c => c.ID == id));
+			internal static readonly Func<ConfigurationDatabase, Guid, string, string, string, IQueryable<ConnectionSummary>> ConnectionSummariesByHostHeaderQuery =
+				System.Data.Objects.CompiledQuery.Compile((ConfigurationDatabase db, Guid id, string server, string database, string hostHeader)
+					=> db.Connections.Where(c => c.ID != id && c.DatabaseServerName == server && c.DatabaseName == database && c.HostHeader == hostHeader)
+						.Select(c => new ConnectionSummary { ID = c.ID, Name = c.Name }));
+			internal static readonly Func<ConfigurationDatabase, Guid, string, string, IQueryable<ConnectionSummary>> ConnectionSummariesBySchedulerQuery =
+				System.Data.Objects.CompiledQuery.Compile((ConfigurationDatabase db, Guid id, string server, string database)
+					=> db.Connections.Where(c => c.ID != id && c.DatabaseServerName == server && c.DatabaseName == database && c.RunScheduler == true)
+						.Select(c => new ConnectionSummary { ID = c.ID, Name = c.Name }));
 		}
 	}
 	#endregion

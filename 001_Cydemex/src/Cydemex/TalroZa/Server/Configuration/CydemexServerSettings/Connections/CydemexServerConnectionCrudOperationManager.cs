@@ -169,11 +169,11 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                 // The lookup is retried on deadlock, up to the count given here.
                 db.RunWithDeadlockRepeat(5, () =>
                 {
-                    // Server and database names match case-insensitively. Below, the user name is
-                    // also case-insensitive, but the password is compared ordinally, so it is
-                    // case-sensitive.
-                    m_dbConnection = db.Connections.FirstOrDefault(item => item.DatabaseServerName.Equals(serverName, StringComparison.CurrentCultureIgnoreCase) &&
-                        item.DatabaseName.Equals(databaseName, StringComparison.CurrentCultureIgnoreCase));
+                    // Server and database names match case-insensitively, as the database
+                    // compares text. Below, the user name is also case-insensitive, but the
+                    // password is compared ordinally, so it is case-sensitive.
+                    m_dbConnection = db.Connections.FirstOrDefault(item => item.DatabaseServerName == serverName &&
+                        item.DatabaseName == databaseName);
                 });
 
                 if (m_dbConnection != null)
@@ -376,12 +376,13 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         private bool IsOkToAdd(UserSettings t)
         {
             UserSettings userSettings = null;
+            // The user being updated is no duplicate of itself.
             userSettings = GetUserByName(t.Name);
-            if (userSettings != null && userSettings.ParentGuid == t.ParentGuid)
+            if (userSettings != null && userSettings.ParentGuid == t.ParentGuid && userSettings.Guid != t.Guid)
                 return false;
 
             userSettings = GetUserBySid(t.Sid);
-            if (userSettings != null && userSettings.ParentGuid == t.ParentGuid)
+            if (userSettings != null && userSettings.ParentGuid == t.ParentGuid && userSettings.Guid != t.Guid)
                 return false;
 
             return true;

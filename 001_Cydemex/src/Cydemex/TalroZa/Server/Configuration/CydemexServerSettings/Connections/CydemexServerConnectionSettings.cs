@@ -9,7 +9,7 @@ using Cydemex.TalroZa.Server.Diagnostics;
 using Cydemex.TalroZa.Server.Configuration.ServerMonitor;
 using Cydemex.TalroZa.Server.Configuration.TalroZaServicesSettings;
 using Cydemex.TalroZa.Server.Configuration.Data.Model;
-using Cydemex.TalroZa.Server.Management;
+using Cydemex.TalroZa.Server.Configuration.Management;
 using System.Data.Objects;
 using System.Linq;
 

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Cydemex.TalroZa.Server.Common;
-using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.ManagementListeners;
 using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings;
 
 namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.ManagementListeners;
 
 namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 {

@@ -178,7 +178,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                                             // The compiled query leaves out the connection itself
                                             // by ID, so saving an existing alias does not conflict
                                             // with its own stored row.
-                                            var found = CompiledQueries.FindAliasConnections(db, setting)
+                                            var found = CompiledQueries.FindAliasConnections(db, current.ID, current.HostHeader)
                                                             .ToArray();
                                             
 
@@ -250,10 +250,10 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         /// </summary>
         private static class CompiledQueries
         {
-            internal static readonly Func<ConfigurationDatabase, ConnectionSettings, IQueryable<Cydemex.TalroZa.Server.Configuration.Data.Model.Connections>> FindAliasConnections =
-                CompiledQuery.Compile<ConfigurationDatabase, ConnectionSettings, IQueryable<Cydemex.TalroZa.Server.Configuration.Data.Model.Connections>>(
-                    (db, connectionSettings) => db.Connections
-                        .Where(c => c.ID != connectionSettings.ID && c.UseAsRecruitAlias == true && c.HostHeader.Equals(connectionSettings.HostHeader, StringComparison.CurrentCultureIgnoreCase)));
+            internal static readonly Func<ConfigurationDatabase, Guid, string, IQueryable<Cydemex.TalroZa.Server.Configuration.Data.Model.Connections>> FindAliasConnections =
+                CompiledQuery.Compile<ConfigurationDatabase, Guid, string, IQueryable<Cydemex.TalroZa.Server.Configuration.Data.Model.Connections>>(
+                    (db, id, hostHeader) => db.Connections
+                        .Where(c => c.ID != id && c.UseAsRecruitAlias == true && c.HostHeader == hostHeader));
         }
 
         #endregion

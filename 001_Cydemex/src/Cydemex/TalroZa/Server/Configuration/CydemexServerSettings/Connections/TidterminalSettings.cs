@@ -85,7 +85,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                     db.RunWithDeadlockRepeat(DEADLOCK_REPEAT_COUNT, () =>
                     {
                         var connectionsWithDuplicateDnsName =
-                            ConnectionQueries.DuplicateConnectionsQuery.Invoke(db, connectionSettings).ToArray();
+                            ConnectionQueries.DuplicateConnectionsQuery.Invoke(db, connectionSettings.ID, connectionSettings.HostHeader).ToArray();
 
                             if (connectionsWithDuplicateDnsName.Length > 0)
                             {
@@ -139,12 +139,12 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         /// </summary>
         private static class ConnectionQueries
         {
-            internal static readonly Func<ConfigurationDatabase, ConnectionSettings, IQueryable<ConnectionEntity>> DuplicateConnectionsQuery =
-                CompiledQuery.Compile<ConfigurationDatabase, ConnectionSettings, IQueryable<ConnectionEntity>>(
-                    (db, connectionSettings) => db.Connections.Where(c =>
-                        c.ID != connectionSettings.ID
+            internal static readonly Func<ConfigurationDatabase, Guid, string, IQueryable<ConnectionEntity>> DuplicateConnectionsQuery =
+                CompiledQuery.Compile<ConfigurationDatabase, Guid, string, IQueryable<ConnectionEntity>>(
+                    (db, id, hostHeader) => db.Connections.Where(c =>
+                        c.ID != id
                         && c.UseAsTidterminalAlias == true
-                        && c.HostHeader.Equals(connectionSettings.HostHeader, StringComparison.CurrentCultureIgnoreCase)));
+                        && c.HostHeader == hostHeader));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 
 		public UserSettings(Guid guid, string name, string sid)
 		{
-			this._guid = guid;
+			this.Guid = guid;
 			this._name = name;
 			this._sid = sid;
 			this._type = 'U';

@@ -1,0 +1,64 @@
+using System;
+using Cydemex.TalroZa.Validation;
+using Xunit;
+
+namespace Cydemex.Tests.TalroZa
+{
+    public class ValidationTests
+    {
+        [Fact]
+        public void FilesAddressesPortsAndTempTableCollationAreValidated()
+        {
+            Assert.False(FileValidator.IsAllowedFileExtension(@"C:\upload\Rapport.EXE"));
+            Assert.True(FileValidator.IsAllowedFileExtension("cv.pdf"));
+            Assert.StartsWith(".exe, .com, .bat", FileValidator.ExtensionsToReject);
+
+            Assert.True(EmailValidator.IsEmailValid("anna.svensson@example.se", false));
+            Assert.False(EmailValidator.IsEmailValid("anna.svensson", false));
+            Assert.True(HostValidator.IsValidPort(25));
+            Assert.False(HostValidator.IsValidPort(65536));
+
+            CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50) COLLATE DATABASE_DEFAULT, Id int) INSERT INTO #Kund SELECT 'a', 1");
+            Assert.Throws<ArgumentException>(() => CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50), Id int)"));
+        }
+
+        [Fact]
+        public void ValidatorEdgesFollowTheirRules()
+        {
+            Assert.True(FileValidator.IsAllowedFileExtension("README"));
+
+            Assert.True(EmailValidator.IsEmailValid("", true));
+            Assert.False(EmailValidator.IsEmailValid(null, false));
+            Assert.False(EmailValidator.IsEmailValid("namn@localhost", false));
+            Assert.False(EmailValidator.IsEmailValid("Anna <anna@example.se>", false));
+            Assert.False(HostValidator.IsValidPort(0));
+            Assert.True(HostValidator.IsValidPort(65535));
+        }
+
+        [Fact]
+        public void CollationCheckScopesNestPerThreadAndEveryTempTableIsChecked()
+        {
+            const string bad = "CREATE TABLE #Kund (Namn nvarchar(50), Id int)";
+            // The second temp table (tempdb..# form) lacks the collation.
+            Assert.Throws<ArgumentException>(() => CollationValidator.Validate(
+                "create table #A (x char(1) collate database_default) create table tempdb..#B (y text)"));
+            Assert.Throws<Exception>(() => CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50) COLLATE DATABASE_DEFAULT"));
+
+            Assert.True(CollationCheck.DoCheck);
+            using (new CollationCheck(false))
+            {
+                CollationValidator.Validate(bad);
+                using (new CollationCheck(true))
+                    Assert.Throws<ArgumentException>(() => CollationValidator.Validate(bad));
+                Assert.False(CollationCheck.DoCheck);
+
+                bool onOtherThread = false;
+                var thread = new System.Threading.Thread(() => onOtherThread = CollationCheck.DoCheck);
+                thread.Start();
+                thread.Join();
+                Assert.True(onOtherThread);
+            }
+            Assert.True(CollationCheck.DoCheck);
+        }
+    }
+}
