@@ -138,11 +138,12 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 				connection.Delete();
 			using (ConfigurationDatabase db = new ConfigurationDatabase())
 			{
-				Model.Configurations entity = null;
-				db.RunWithDeadlockRepeat(5, () => { entity = db.Configurations.Where(c => c.ID == ID).FirstOrDefault(); });
+				Model.Customers entity = null;
+				db.RunWithDeadlockRepeat(5, () => { entity = db.Customers.Where(c => c.ID == ID).FirstOrDefault(); });
 				if (entity != null)
 				{
-					db.DeleteObject(entity);
+					entity.ConfigurationsReference.Load();
+					db.DeleteObject(entity.Configurations);
 					db.Save();
 				}
 			}
@@ -152,7 +153,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 		{
 			var connections = Connections.Select(c => c.Clone()).ToList();
 			return new CustomerSettings(Guid, CustomerName, CustomerID, CustomerDescription, connections,
-				(SharedResourcesSettings)SharedResourceSettings.Clone());
+				SharedResourceSettings.Clone());
 		}
 
 		/// <summary>
@@ -164,7 +165,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 			CustomerName = settings.CustomerName;
 			CustomerID = settings.CustomerID;
 			CustomerDescription = settings.CustomerDescription;
-			SharedResourceSettings = (SharedResourcesSettings)settings.SharedResourceSettings.Clone();
+			SharedResourceSettings = settings.SharedResourceSettings.Clone();
 		}
 
 		public override string ToString()

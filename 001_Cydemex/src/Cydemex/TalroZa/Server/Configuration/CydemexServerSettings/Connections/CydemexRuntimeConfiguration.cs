@@ -121,6 +121,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 			_description = description;
 			_server = server;
 			_database = database;
+			_authentication = new AuthenticationSettings(user, password);
 			_reportErrorToCydemex = reportErrorToCydemex;
 			_runScheduler = runScheduler;
 			// Startup parameters default to empty so no parameters are passed unless set
