@@ -886,8 +886,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 		}
 
 		/// <summary>
-		/// The query delegates are declared here but never assigned in this class, so they must be
-		/// set before any validation or lookup calls them.
+		/// Compiled once per AppDomain; they take only scalar parameters, as EF4 requires.
 		/// </summary>
 		private static class CompiledQueries
 		{

@@ -51,6 +51,8 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         {
             if (!force)
                 return;
+            foreach (CustomerSettings customer in connectionSettings.Customers)
+                customer.Delete();
             CydemexServerConnectionSettings settings = CydemexServerConnectionSettings.CreateInitialConfig();
             foreach (CustomerSettings customer in settings.Customers)
                 customer.Save();

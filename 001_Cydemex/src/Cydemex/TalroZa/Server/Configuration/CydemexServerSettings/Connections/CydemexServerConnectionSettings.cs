@@ -131,7 +131,6 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                         // "1" for the first customer.
                         String customerID = String.IsNullOrEmpty(aliasInfo.KundNummer) ? (serverSettings.Customers.Count + 1).ToString() : aliasInfo.KundNummer;
                         customer = new CustomerSettings("Kund" + customerID, customerID, "Konverterad från DatabasAlias.xml", null);
-                        customer.Guid = new Guid(aliasInfo.Guid);
                         serverSettings.Customers.Add(customer);
                     }
                     ConnectionSettings connection = new ConnectionSettings(aliasInfo.Name,
