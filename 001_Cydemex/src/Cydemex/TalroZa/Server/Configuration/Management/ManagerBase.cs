@@ -33,8 +33,13 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         /// </summary>
         protected virtual string RelativeConfigPath
         {
-            get { return "Cydemex\\TalroZa\\CydemexServer"; }
+            get { return CydemexServerConfigPath; }
         }
+
+        /// <summary>
+        /// Where the CydemexServer settings files are kept, relative to CommonApplicationData.
+        /// </summary>
+        internal const string CydemexServerConfigPath = "Cydemex\\TalroZa\\CydemexServer";
 
         public bool FileWatchingEnabled
         {
@@ -44,7 +49,15 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
 
         public string GetSettingsFilename()
         {
-            return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), RelativeConfigPath), settingsFileName ?? string.Empty);
+            return GetSettingsFilename(RelativeConfigPath, settingsFileName ?? string.Empty);
+        }
+
+        /// <summary>
+        /// The full path of a settings file in the given folder under CommonApplicationData.
+        /// </summary>
+        internal static string GetSettingsFilename(string relativeConfigPath, string settingsFileName)
+        {
+            return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), relativeConfigPath), settingsFileName);
         }
 
         public abstract void ConfigFileChanged();

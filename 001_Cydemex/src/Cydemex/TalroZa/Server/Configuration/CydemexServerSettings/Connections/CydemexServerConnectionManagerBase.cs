@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Cydemex.TalroZa.Server.CommonClasses;
+using Cydemex.TalroZa.Server.Configuration.Management;
 
 namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 {
@@ -24,7 +25,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 
         protected CydemexServerConnectionManagerBase(string settingsFileName, CydemexServerSettings cydemexServerSettings)
         {
-            this.settingsFilePath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Cydemex\\TalroZa\\CydemexServer"), settingsFileName);
+            this.settingsFilePath = ManagerBase.GetSettingsFilename(ManagerBase.CydemexServerConfigPath, settingsFileName);
             this.cydemexServerSettings = cydemexServerSettings;
             Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
             LoadSettings();
