@@ -1,5 +1,5 @@
-// Stand-in for Microsoft SQL Server Compact 3.5 (System.Data.SqlServerCe), written for this
-// project. It hands the work to SQLite through Mono.Data.Sqlite; the .sdf file is a SQLite file.
+// Stand-in, written for this project, for the XML schemas that Mono's System.Data.Entity lacks
+// (Entity Framework checks models and provider manifests against them).
 
 using System.Collections.Generic;
 using System.IO;

@@ -37,12 +37,6 @@ namespace System.Data.SqlServerCe
             CommandText = commandText;
         }
 
-        public SqlCeCommand(string commandText, SqlCeConnection connection)
-        {
-            CommandText = commandText;
-            this.connection = connection;
-        }
-
         public override string CommandText { get; set; }
 
         /// <summary>Kept for callers; statements wait for locks as long as the connection's Default Lock Timeout says.</summary>
@@ -175,7 +169,7 @@ namespace System.Data.SqlServerCe
                 }
                 work.Parameters.Clear();
                 if (definition == null)
-                    throw new SqlCeException(string.Format("The specified table does not exist. [ {0} ]", table), 25046, null);
+                    throw new SqlCeException(string.Format("The specified table does not exist. [ {0} ]", table), null);
 
                 int open = definition.IndexOf('(');
                 string columns = definition.Substring(open + 1, definition.LastIndexOf(')') - open - 1);

@@ -69,7 +69,7 @@ namespace System.Data.SqlServerCe
             if (State != ConnectionState.Closed)
                 throw new InvalidOperationException("The connection is already open.");
             if (!File.Exists(path))
-                throw new SqlCeException(string.Format("The database file cannot be found. Check the path to the database. [ Data Source = {0} ]", path), 25046, null);
+                throw new SqlCeException(string.Format("The database file cannot be found. Check the path to the database. [ Data Source = {0} ]", path), null);
             int seconds = Math.Max(1, (lockTimeout + 999) / 1000);
             SqliteConnection connection = new SqliteConnection(string.Format(CultureInfo.InvariantCulture,
                 "Data Source=\"{0}\";FailIfMissing=True;Default Timeout={1}", path, seconds));

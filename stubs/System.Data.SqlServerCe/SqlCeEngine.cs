@@ -7,12 +7,8 @@ using Mono.Data.Sqlite;
 namespace System.Data.SqlServerCe
 {
     /// <summary>Creates database files.</summary>
-    public sealed class SqlCeEngine : IDisposable
+    public sealed class SqlCeEngine
     {
-        public SqlCeEngine()
-        {
-        }
-
         public SqlCeEngine(string connectionString)
         {
             LocalConnectionString = connectionString;
@@ -30,7 +26,7 @@ namespace System.Data.SqlServerCe
             if (path.Length == 0)
                 throw new ArgumentException("The connection string names no Data Source.");
             if (File.Exists(path))
-                throw new SqlCeException(string.Format("File already exists. Try using a different database name. [ File name = {0} ]", path), 25114, null);
+                throw new SqlCeException(string.Format("File already exists. Try using a different database name. [ File name = {0} ]", path), null);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             try
             {
@@ -49,10 +45,6 @@ namespace System.Data.SqlServerCe
             {
                 throw SqlCeException.From(ex);
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -28,10 +28,6 @@ namespace System.Data.SqlServerCe
 
         public override DbCommand CreateCommand() => new SqlCeCommand();
 
-        public override DbParameter CreateParameter() => new Mono.Data.Sqlite.SqliteParameter();
-
-        public override DbConnectionStringBuilder CreateConnectionStringBuilder() => new DbConnectionStringBuilder();
-
         public object GetService(Type serviceType)
         {
             return serviceType == typeof(DbProviderServices) ? SqlCeProviderServices.Instance : null;

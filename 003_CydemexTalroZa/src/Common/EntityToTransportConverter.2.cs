@@ -239,10 +239,8 @@ namespace Cydemex.TalroZa.Common
 							} else {
 								entity = entityInCollection;
 							}
-
-
-							row[EntityToTransportConverter.UniqueID] = entity.UniqueID;
 						}
+						row[EntityToTransportConverter.UniqueID] = entity.UniqueID;
 						break;
 					case DataRowState.Modified:
 						value = row[EntityToTransportConverter.UniqueID];

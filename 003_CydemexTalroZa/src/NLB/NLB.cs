@@ -257,6 +257,27 @@ namespace Cydemex.TalroZa.NLB
 				}
 			}
 		}
+
+		/// <summary>
+		/// How long a failing node is left out of the cluster
+		/// </summary>
+		public static readonly TimeSpan InvalidationTime = TimeSpan.FromMinutes(1);
+
+		/// <summary>
+		/// Leaves the node out until validateServers finds its time passed
+		/// </summary>
+		private void invalidateNode(NLBSERVERLISTENTRY server)
+		{
+			lock (myLockObject)
+			{
+				int nodeIndex = Array.IndexOf(myServerList, server);
+				if (nodeIndex >= 0)
+				{
+					CydemexEventLog.EventLogWriteWarning(String.Format("Nod {0} tas ur lastbalanserings-klustret till {1}.", server.ToString(), DateTime.Now.Add(InvalidationTime)));
+					InvalidatedServers[nodeIndex] = DateTime.Now.Add(InvalidationTime);
+				}
+			}
+		}
 		
 		/// <summary>
 		/// Aquires a proxy for the specified session key

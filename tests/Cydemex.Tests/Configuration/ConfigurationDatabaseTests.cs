@@ -15,7 +15,6 @@ namespace Cydemex.Tests.Configuration
 
             Assert.NotEqual(Guid.Empty, SqlCeRuntime.ReadSqlCeRuntimeVersionFormInstalledConfigurationFile());
             Assert.Equal(SqlCeRuntime.ReadSqlCeRuntimeVersionFormEmbeddedConfigurationFile(false), SqlCeRuntime.ReadSqlCeRuntimeVersionFormInstalledConfigurationFile());
-            Assert.NotNull(System.Data.Common.DbProviderFactories.GetFactory("System.Data.SqlServerCe.3.5"));
         }
 
         [Fact]

@@ -3,33 +3,12 @@ using System.Linq;
 using Cydemex.TalroZa.Server.Configuration.Batch;
 using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings;
 using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections;
-using Cydemex.TalroZa.Server.Configuration.Drift;
 using Xunit;
 
 namespace Cydemex.Tests.Configuration
 {
     public class ConfigurationItemTests
     {
-        [Fact]
-        public void ACustomItemKeepsItsSettingsInAFreshContext()
-        {
-            using (new TempConfigurationDatabase())
-            {
-                var item = new DriftConfiguration();
-                item.Load();
-                item.ProgramPathSetting.ProgramPaths.Add(new ProgramPath("/opt/talroza/TalroZa.exe", new Version(5, 2, 0), "Lön"));
-                item.Save();
-
-                var reloaded = new DriftConfiguration();
-                reloaded.Load();
-
-                ProgramPath path = reloaded.ProgramPathSetting.ProgramPaths.Single();
-                Assert.Equal("/opt/talroza/TalroZa.exe", path.ApplicationPath);
-                Assert.Equal("Lön", path.Name);
-                Assert.False(reloaded.CheckForDatabaseChanges());
-            }
-        }
-
         [Fact]
         public void ASettingCollectionAddsSavesAndDeletesRows()
         {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Cydemex.TalroZa.Server.Common;
 using Cydemex.TalroZa.Server.Configuration;
+using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings;
 using Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections;
 using Cydemex.TalroZa.Server.Configuration.ServerMonitor;
 using Xunit;
@@ -38,17 +39,20 @@ namespace Cydemex.Tests.Configuration
         }
 
         [Fact]
-        public void TheOldAliasFileIsMigratedOnceAndWrittenThroughToTheDatabase()
+        public void TheOldAliasFileIsMigratedOnceAndKeptThroughTheFirstServerStart()
         {
             using (var db = new TempConfigurationDatabase())
             using (new AliasFileScope())
             {
                 var aliases = new CoAliasManager();
                 aliases.UpdateAlias("LON", EnumDatabaseType.MSSQL, "", "sql1", "lon", "sa", "Lösen1");
-                aliases.set_KundNummer("LON", "100");
+                aliases.set_KundNummer("LON", "500");
                 aliases.set_ReportErrorToCydemex("LON", true);
                 aliases.set_AliasID("LON", "lon.example.se");
                 aliases.UpdateAlias("TID", EnumDatabaseType.MSSQL, "", "sql2", "tid", "tidanv", "Lösen2");
+                aliases.set_KundNummer("TID", "500");
+                aliases.UpdateAlias("REK", EnumDatabaseType.MSSQL, "", "sql3", "rek", "sa", "Lösen3");
+                aliases.set_KundNummer("REK", "700");
                 string file = Path.Combine(db.Folder, CydemexServerConnectionSettings.FileName);
 
                 CydemexServerConnectionSettings migrated = CydemexServerConnectionSettings.LoadOrCreate(file);
@@ -56,9 +60,8 @@ namespace Cydemex.Tests.Configuration
                 Assert.True(File.Exists(file));
                 Assert.False(File.Exists(CoAliasManager.ConfigFilename));
                 Assert.True(File.Exists(CoAliasManager.ConfigFilename + ".obsolete"));
-                Assert.Equal("Kund100", migrated.Customers.Single().CustomerName);
-                CustomerSettings stored = CustomerLoader.LoadCustomers().Single();
-                Assert.Equal("100", stored.CustomerID);
+                Assert.Equal(new[] { "Kund500", "Kund700" }, migrated.Customers.Select(c => c.CustomerName));
+                CustomerSettings stored = CustomerLoader.LoadCustomers().Single(c => c.CustomerID == "500");
                 Assert.Equal(new[] { "LON", "TID" }, stored.Connections.Select(c => c.Name));
                 ConnectionSettings lon = stored.Connections[0];
                 Assert.Equal("sql1.lon", lon.Target);
@@ -70,8 +73,27 @@ namespace Cydemex.Tests.Configuration
 
                 // The next load finds the settings in the database and leaves the file alone.
                 File.Delete(file);
-                Assert.Equal(new[] { "LON", "TID" }, CydemexServerConnectionSettings.LoadOrCreate(file).Customers.Single().Connections.Select(c => c.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "LON", "TID" }, CydemexServerConnectionSettings.LoadOrCreate(file).Customers.Single(c => c.CustomerID == "500").Connections.Select(c => c.Name).OrderBy(n => n));
                 Assert.False(File.Exists(file));
+
+                // A first server start finds no CydemexServer.config and forces the initial
+                // configuration, which keeps the migrated customers.
+                IConfigurationManager manager = ConfigurationManager.GetConfigurationManager();
+                manager.ReloadSettings();
+                string serverConfig = ((ConfigurationManager)manager).GetSettingsFilename();
+                string aside = serverConfig + "." + Guid.NewGuid() + ".aside";
+                File.Move(serverConfig, aside);
+                try
+                {
+                    manager.CreateInitialConfig(false);
+                    Assert.True(File.Exists(serverConfig));
+                }
+                finally
+                {
+                    File.Delete(serverConfig);
+                    File.Move(aside, serverConfig);
+                }
+                Assert.Equal(new[] { "Kund500/2", "Kund700/1" }, CustomerLoader.LoadCustomers().OrderBy(c => c.CustomerName).Select(c => c.CustomerName + "/" + c.Connections.Count));
             }
         }
 

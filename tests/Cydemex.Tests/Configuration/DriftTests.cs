@@ -43,6 +43,9 @@ namespace Cydemex.Tests.Configuration
                 Assert.Equal("2012.5.2.0", path.DatabaseVersion);
                 Assert.Equal(new[] { "Kund A Lön", "Kund B Lön" }, path.AnslutningsStyrning.Select(a => a.Name));
                 Assert.Equal("0.0.0.0", loaded.ProgramPaths[1].DatabaseVersion);
+                var item = new DriftConfiguration();
+                item.Load();
+                Assert.False(item.CheckForDatabaseChanges());
 
                 loaded.ProgramPaths.RemoveAt(1);
                 path.AnslutningsStyrning.RemoveAt(0);

@@ -77,26 +77,5 @@ namespace Cydemex.Tests.Configuration
                 }
             }
         }
-
-        [Fact]
-        public void AForcedInitialConfigurationLeavesOnlyTheInitialCustomer()
-        {
-            using (new TempConfigurationDatabase())
-            {
-                // On a first start ConfigurationManager.CreateInitialConfig forces the connection
-                // manager, which has already created the initial settings while loading.
-                IConfigurationManager manager = ConfigurationManager.GetConfigurationManager();
-                manager.ReloadSettings();
-                CustomerSettings customer = manager.CydemexServerConnectionCrudOperator.CreateCustomer();
-                customer.CustomerName = "Kund Norr";
-                customer.CustomerID = "100";
-                manager.CydemexServerConnectionCrudOperator.AddCustomer(customer);
-
-                manager.CydemexServerConnectionManager.CreateInitialConfig(true);
-
-                Assert.Equal(new[] { "Kund1/1" }, CustomerLoader.LoadCustomers().Select(c => c.CustomerName + "/" + c.CustomerID));
-                Assert.Null(manager.CydemexServerConnectionCrudOperator.ReadCustomer(customer.Guid));
-            }
-        }
     }
 }

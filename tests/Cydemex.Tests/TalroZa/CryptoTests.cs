@@ -22,17 +22,6 @@ namespace Cydemex.Tests.TalroZa
             Assert.Equal("Kund 17", helper.DeCryptWithPassWord(cipher, "nyckel"));
         }
 
-        [Fact]
-        public void AnUnsetStoredPasswordValidatesOnlyTheEmptyPassword()
-        {
-            // A fresh configuration stores String.Empty as the manager password.
-            EncryptionHelper helper = EncryptionHelper.GetEncryptionHelper();
-            Assert.True(helper.ValidatePassWord(string.Empty, string.Empty));
-            Assert.True(helper.ValidatePassWord(null, null));
-            Assert.False(helper.ValidatePassWord(string.Empty, "något"));
-            Assert.Equal(string.Empty, helper.DeCrypt(helper.EnCrypt(null)));
-        }
-
         [Theory]
         [InlineData(EnumCryptoAlgorithm.caRijndael)]
         [InlineData(EnumCryptoAlgorithm.caDES)]

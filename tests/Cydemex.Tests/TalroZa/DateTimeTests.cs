@@ -16,6 +16,7 @@ namespace Cydemex.Tests.TalroZa
         {
             Assert.Equal(new DateTime(2020, 6, 5), DateUtilities.CheckDate("5", Referens));
             Assert.Equal(new DateTime(2020, 3, 1), DateUtilities.CheckDate("0301", Referens));
+            Assert.Equal(new DateTime(2024, 1, 15), DateUtilities.CheckDate("0115", new DateTime(2024, 1, 31)));
             Assert.Equal(new DateTime(2024, 6, 15), DateUtilities.CheckDate("2024", Referens));
             Assert.Equal(new DateTime(2020, 2, 29), DateUtilities.CheckDate("200229", Referens));
             Assert.Equal(new DateTime(2020, 2, 29), DateUtilities.CheckDate("20-02-29", Referens));

@@ -55,8 +55,18 @@ namespace Cydemex.Tests.TalroZa
                 Assert.StartsWith(typeof(DiagnosticsTests).FullName, warning.Message);
             }
 
-            string[] lines = CydemexDebug.CreateMessage("meddelande", new StackFrame(0, true))
-                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            var output = new StringWriter();
+            var listener = new TextWriterTraceListener(output);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                CydemexDebug.WriteDebugOutput("meddelande");
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+            string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal(typeof(DiagnosticsTests).FullName, lines[0]);
             Assert.Contains(nameof(LoggedExceptionsAndEventLogCallsWriteEntries), lines[2]);
             Assert.Equal("meddelande", lines[3]);

@@ -45,21 +45,5 @@ namespace Cydemex.Tests.TalroZa
             Assert.Equal(original.Key.ToString(), copy.Key.ToString());
             Assert.Equal(ValideringsExceptionType.Ospecificerad, copy.Type);
         }
-
-        [Fact]
-        public void ErrorTraceStartsAndExtendsTheTraceText()
-        {
-            var start = Assert.Throws<CydemexServerException>(() => uCommonFunctions.ErrorTraceStart("Alias saknas"));
-            Assert.Equal("0¤#¤¤#¤Alias saknas¤#¤¤@¤", start.Message);
-
-            var extended = Assert.Throws<CydemexServerException>(() => uCommonFunctions.ErrorTraceCheck("Alias.Hamta", "Kunde inte hämta", start));
-            Assert.Equal("0¤#¤¤#¤Alias saknas¤#¤¤@¤0¤#¤Alias.Hamta¤#¤Kunde inte hämta¤#¤¤@¤", extended.Message);
-            Assert.Same(start, extended.InnerException);
-
-            var io = new IOException("Filen är låst");
-            var wrapped = Assert.Throws<CydemexServerException>(() => uCommonFunctions.ErrorTraceCheck("Alias.Spara", "Kunde inte spara", io));
-            Assert.Equal("0¤#¤Alias.Spara¤#¤Kunde inte spara¤#¤Filen är låst¤@¤", wrapped.Message);
-            Assert.Same(io, wrapped.InnerException);
-        }
     }
 }

@@ -17,19 +17,25 @@ namespace Cydemex.Tests.TalroZa
         [Fact]
         public void BackgroundTaskHandsItsResultToTheCallback()
         {
-            var done = new ManualResetEvent(false);
-            int result = 0;
-            Exception error = new Exception("not called");
-            var task = new BackgroundTask<int, int>("dubbla", "test", a => a * 2,
-                (t, r, e) => { result = r; error = e; done.Set(); }, Free);
+            // A short task must still hand the callback the task that Start queued.
+            for (int i = 0; i < 20; i++)
+            {
+                var done = new ManualResetEvent(false);
+                int result = 0;
+                Guid calledBack = Guid.Empty;
+                Exception error = new Exception("not called");
+                var task = new BackgroundTask<int, int>("dubbla", "test", a => a * 2,
+                    (t, r, e) => { calledBack = t == null ? Guid.Empty : t.UniqueID; result = r; error = e; done.Set(); }, Free);
 
-            task.Start(21);
+                Guid started = task.Start(21);
 
-            Assert.True(done.WaitOne(Wait));
-            Assert.Equal(42, result);
-            Assert.Null(error);
-            Assert.True(task.Join(5000));
-            Assert.Equal(AsyncTaskStatus.Completed, task.Status);
+                Assert.True(done.WaitOne(Wait));
+                Assert.Equal(started, calledBack);
+                Assert.Equal(42, result);
+                Assert.Null(error);
+                Assert.True(task.Join(5000));
+                Assert.Equal(AsyncTaskStatus.Completed, task.Status);
+            }
         }
 
         [Fact]

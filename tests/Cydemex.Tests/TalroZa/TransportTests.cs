@@ -134,22 +134,29 @@ namespace Cydemex.Tests.TalroZa
             List<Person> people = People();
             var converter = new EntityToTransportConverter<Person>(people, () =>
             {
-                var p = new Person { UniqueID = "p4", Owner = people[0].Owner };
+                var p = new Person { UniqueID = "p" + (people.Count + 1), Owner = people[0].Owner };
                 people.Add(p);
                 return p;
             });
             DataTable table = converter.ExtractTable<DataTable>("t", true);
+            // A client may send a new row without an id: the key is dropped to let it be empty.
+            table.Constraints.Clear();
+            table.Columns["UniqueID"].AllowDBNull = true;
 
             DataRow added = table.NewRow();
             added["UniqueID"] = "x";
             added["Name"] = "Dag";
             table.Rows.Add(added);
+            DataRow withoutId = table.NewRow();
+            withoutId["Name"] = "Eva";
+            table.Rows.Add(withoutId);
             table.Rows[0].Delete();
-            converter.UpdateEntities(table.GetChanges());
+            DataTable changes = table.GetChanges();
+            converter.UpdateEntities(changes);
 
             Assert.True(people[0].Deleted);
-            Assert.Equal("Dag", people[3].Name);
-            Assert.Equal(4, people.Count);
+            Assert.Equal(new[] { "Dag", "Eva" }, people.Skip(3).Select(p => p.Name));
+            Assert.Equal(new object[] { "p4", "p5" }, changes.Select("", "", DataViewRowState.Added).Select(r => r["UniqueID"]));
 
             table.AcceptChanges();
             Assert.Throws<CydemexServerException>(() => converter.UpdateEntities(table));

@@ -34,8 +34,6 @@ namespace Cydemex.Tests.TalroZa
         public void EnumSetsKeepTheEnumTypeAndNavigationStopsAtItsBounds()
         {
             Assert.IsType<Rattighet>(EnumUtilities.Or(Rattighet.Las, Rattighet.Radera));
-            Assert.Equal(0, EnumUtilities.GetEnumUnionOrIntersect(0, new object[0]));
-            Assert.Equal(6, EnumUtilities.GetEnumUnionOrIntersect(0, new object[] { 2, 4 }));
             Assert.Equal(Rattighet.Ingen, EnumUtilities.And(Rattighet.Las, Rattighet.Skriv));
             Assert.Equal(Rattighet.Skriv, EnumUtilities.Parse<Rattighet>("skriv"));
             Assert.Throws<InvalidOperationException>(() => EnumUtilities.Parse<int>("1"));

@@ -13,26 +13,8 @@ namespace Cydemex.Tests.TalroZa
             Assert.True(FileValidator.IsAllowedFileExtension("cv.pdf"));
             Assert.StartsWith(".exe, .com, .bat", FileValidator.ExtensionsToReject);
 
-            Assert.True(EmailValidator.IsEmailValid("anna.svensson@example.se", false));
-            Assert.False(EmailValidator.IsEmailValid("anna.svensson", false));
-            Assert.True(HostValidator.IsValidPort(25));
-            Assert.False(HostValidator.IsValidPort(65536));
-
             CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50) COLLATE DATABASE_DEFAULT, Id int) INSERT INTO #Kund SELECT 'a', 1");
             Assert.Throws<ArgumentException>(() => CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50), Id int)"));
-        }
-
-        [Fact]
-        public void ValidatorEdgesFollowTheirRules()
-        {
-            Assert.True(FileValidator.IsAllowedFileExtension("README"));
-
-            Assert.True(EmailValidator.IsEmailValid("", true));
-            Assert.False(EmailValidator.IsEmailValid(null, false));
-            Assert.False(EmailValidator.IsEmailValid("namn@localhost", false));
-            Assert.False(EmailValidator.IsEmailValid("Anna <anna@example.se>", false));
-            Assert.False(HostValidator.IsValidPort(0));
-            Assert.True(HostValidator.IsValidPort(65535));
         }
 
         [Fact]

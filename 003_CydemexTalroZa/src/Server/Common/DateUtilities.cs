@@ -241,8 +241,7 @@ namespace Cydemex.TalroZa.Server.Common
 											iMonth = (UInt16)Referensdatum.Month;
 										}
 
-										DateTime datumTyp = new DateTime(iYear, iMonth, iDay);
-										Year = datumTyp.Year.ToString("0000");
+										Year = iYear.ToString("0000");
 									}
 									else Year = DateTime.Now.Year.ToString("0000");
 								}

@@ -16,6 +16,7 @@ namespace Cydemex.TalroZa.Server.Diagnostics
 
         public static void PrintDebugOutput(string message)
         {
+            Trace.WriteLine(message);
         }
 
         /// <summary>

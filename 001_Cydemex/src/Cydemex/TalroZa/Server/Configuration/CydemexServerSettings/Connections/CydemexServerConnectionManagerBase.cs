@@ -45,15 +45,13 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         }
 
         /// <summary>
-        /// Settings are created on load where none exist; force replaces them with the initial
-        /// ones.
+        /// Settings are created on load where none exist; force adds the initial customer where
+        /// the loaded settings hold none, and keeps the customers they hold.
         /// </summary>
         public void CreateInitialConfig(bool force)
         {
-            if (!force)
+            if (!force || connectionSettings.Customers.Count > 0)
                 return;
-            foreach (CustomerSettings customer in connectionSettings.Customers)
-                customer.Delete();
             CydemexServerConnectionSettings settings = CydemexServerConnectionSettings.CreateInitialConfig();
             foreach (CustomerSettings customer in settings.Customers)
                 customer.Save();

@@ -119,12 +119,6 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                             break;
                         }
                     }
-					// Once any customer exists, an alias whose number matches no customer is
-					// attached to the first customer. A new customer is therefore only created
-					// while the list is empty.
-					if (customer == null && serverSettings.Customers.Count > 0) {
-						customer = serverSettings.Customers[0];
-					}
                     if (customer == null)
                     {
                         // With no customer number, the ID becomes the next ordinal, for example
