@@ -233,12 +233,10 @@ namespace Cydemex.TalroZa.Server.Common
 										if (iMonth < 12)
 										{
 											iYear = (UInt16)Referensdatum.AddMonths(1).Year;
-											iMonth = (UInt16)Referensdatum.AddMonths(1).Month;
 										}
 										else
 										{
 											iYear = (UInt16)Referensdatum.Year;
-											iMonth = (UInt16)Referensdatum.Month;
 										}
 
 										Year = iYear.ToString("0000");
