@@ -2,15 +2,22 @@
 // project. It hands the work to SQLite through Mono.Data.Sqlite; the .sdf file is a SQLite file.
 
 using System.Data.Common;
+using System.Runtime.Serialization;
 using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
     /// <summary>An error reported by the database engine.</summary>
+    [Serializable]
     public class SqlCeException : DbException
     {
         public SqlCeException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        protected SqlCeException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
 
@@ -31,10 +38,16 @@ namespace System.Data.SqlServerCe
     }
 
     /// <summary>The lock on a table or the database could not be had in time.</summary>
+    [Serializable]
     public class SqlCeLockTimeoutException : SqlCeException
     {
         public SqlCeLockTimeoutException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        protected SqlCeLockTimeoutException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
