@@ -59,6 +59,7 @@ namespace Cydemex.Tests.Configuration
                     Assert.ThrowsAny<Exception>(() => fo.Configuration);
                     Assert.ThrowsAny<Exception>(() => fo.DoAuthenticate(SecretWord, "fel", false));
                     Assert.ThrowsAny<Exception>(() => fo.DoAuthenticate("fel ord", "Förvaltare1", false));
+                    Assert.ThrowsAny<Exception>(() => fo.DoAuthenticate(SecretWord, "fel", true));
                     Assert.ThrowsAny<Exception>(() => fo.Configuration);
                     fo.DoAuthenticate(SecretWord, "Förvaltare1", false);
 

@@ -191,14 +191,12 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
 		{
 			if (SecretWord == "<GUI_SECRET_WORD>")
 			{
-				if (!InTalroZaSystemhantering)
+				// The system-administration flag comes from the client, so it waives no password check.
+				EncryptionHelper ee = EncryptionHelper.GetEncryptionHelper();
+				String readPassword = ee.DeCrypt(this.CydemexServerConnectionCrudOperator.ReadManagement().ManagerPassword);
+				if (readPassword.CompareTo(Password) != 0)
 				{
-					EncryptionHelper ee = EncryptionHelper.GetEncryptionHelper();
-					String readPassword = ee.DeCrypt(this.CydemexServerConnectionCrudOperator.ReadManagement().ManagerPassword);
-					if (readPassword.CompareTo(Password) != 0)
-					{
-						throw new Exception("Felaktigt lösenord");
-					}
+					throw new Exception("Felaktigt lösenord");
 				}
 			}
 			else
