@@ -83,8 +83,8 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
             sqlSB.InitialCatalog = this.Database;
             sqlSB.UserID = this.Authentication.User;
             sqlSB.Password = this.Authentication.Password;
-            // Keeps the password readable in the connection string after the connection is opened.
-            sqlSB.PersistSecurityInfo = true;
+            // The password is dropped from an opened connection's connection string.
+            sqlSB.PersistSecurityInfo = false;
             sqlSB.PacketSize = 4096;
             return sqlSB;
         }

@@ -121,7 +121,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 
         public override Guid ClassID
         {
-            get { return new Guid("{D63FD3C9-5383-46B2-B980-0C240CD605841}"); }
+            get { return new Guid("{D63FD3C9-5383-46B2-B980-0C240CD60584}"); }
         }
 
         #endregion
