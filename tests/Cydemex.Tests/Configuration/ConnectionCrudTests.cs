@@ -109,7 +109,9 @@ namespace Cydemex.Tests.Configuration
                 crud.AddConnection(lon, norr.Guid);
                 Assert.Throws<ManagementException>(() => crud.AddConnection(NewConnection(crud, norr.Guid, "Lön igen", "SQL1", "LON"), norr.Guid));
                 // Another customer may point at the same database, but only one connection runs its scheduler.
-                crud.AddConnection(NewConnection(crud, syd.Guid, "Lön syd", "sql1", "lon"), syd.Guid);
+                ConnectionSettings lonSyd = NewConnection(crud, syd.Guid, "Lön syd", "sql1", "lon");
+                crud.AddConnection(lonSyd, syd.Guid);
+                Assert.Throws<ManagementException>(() => crud.AddConnection(NewConnection(crud, syd.Guid, "Lön syd igen", "sql1", "lon"), syd.Guid));
                 ConnectionSettings scheduled = NewConnection(crud, syd.Guid, "Lön syd 2", "sql1", "lon");
                 scheduled.HostHeader = "syd.example.se";
                 scheduled.RunScheduler = true;
@@ -137,6 +139,42 @@ namespace Cydemex.Tests.Configuration
                 renamed.Type = 'G';
                 crud.UpdateUser(renamed);
                 Assert.Equal('G', ReloadedCrud().ReadUser(bo.Guid).Type);
+
+                // A user of the same name under another connection does not hide one under the same connection.
+                crud = ReloadedCrud();
+                UserSettings annaSyd = crud.CreateUser(lonSyd.Guid);
+                annaSyd.Name = "anna";
+                annaSyd.Sid = "S-4";
+                crud.AddUser(annaSyd, lonSyd.Guid);
+                UserSettings annaSyd2 = crud.CreateUser(lonSyd.Guid);
+                annaSyd2.Name = "anna";
+                annaSyd2.Sid = "S-5";
+                Assert.Throws<ManagementException>(() => crud.AddUser(annaSyd2, lonSyd.Guid));
+            }
+        }
+
+        [Fact]
+        public void ARejectedConnectionUpdateLeavesTheConnectionAsItWas()
+        {
+            using (new TempConfigurationDatabase())
+            {
+                ICydemexServerConnectionCrudOperations crud = ReloadedCrud();
+                CustomerSettings customer = AddCustomer(crud, "Kund Mitt", "500");
+                ConnectionSettings lon = NewConnection(crud, customer.Guid, "Lön", "sql1", "lon");
+                lon.RunScheduler = true;
+                crud.AddConnection(lon, customer.Guid);
+                ConnectionSettings test = NewConnection(crud, customer.Guid, "Lön test", "sql1", "lon");
+                test.HostHeader = "test.example.se";
+                crud.AddConnection(test, customer.Guid);
+
+                ConnectionSettings noServer = crud.ReadConnection(lon.Guid).Clone();
+                noServer.Server = "";
+                Assert.Throws<ManagementException>(() => crud.UpdateConnection(noServer));
+                Assert.Equal("sql1", crud.ReadConnection(lon.Guid).Server);
+                ConnectionSettings secondScheduler = crud.ReadConnection(test.Guid).Clone();
+                secondScheduler.RunScheduler = true;
+                Assert.Throws<ConfigurationException>(() => crud.UpdateConnection(secondScheduler));
+                Assert.False(crud.ReadConnection(test.Guid).RunScheduler);
             }
         }
 

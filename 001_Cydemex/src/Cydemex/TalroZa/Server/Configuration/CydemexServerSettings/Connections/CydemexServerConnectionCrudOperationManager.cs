@@ -192,16 +192,17 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
             lock (this)
             {
                 ConnectionSettings connSettings = GetConnectionByGuid(settings.Guid);
-                // The copy is made before validation, so an invalid alias is already copied into
-                // the cache when the exception is thrown. It is only kept out of persistence.
+                // The new values are checked before they are copied, so a rejected alias leaves the
+                // cached one as it was.
+                //Kolla behörighet
+                if (settings.Server == string.Empty || settings.Database == string.Empty || settings.Authentication.User == string.Empty)
+                    throw new ManagementException("Aliaset är felaktigt. Var god kontrollera servernamn, databas och användaruppgifter.");
+                settings.Validate();
+
                 if (connSettings != null)
                     connSettings.DeepCopy(settings); //ggr inte replace. cw fortsätter att peka rätt.
                 else
                     throw new ManagementException("Kunde inte hitta connection");
-
-                //Kolla behörighet
-                if (connSettings.Server == string.Empty || connSettings.Database == string.Empty || connSettings.Authentication.User == string.Empty)
-                    throw new ManagementException("Aliaset är felaktigt. Var god kontrollera servernamn, databas och användaruppgifter.");
 
                 connSettings.Save();
             }
@@ -361,12 +362,12 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         }
 
         /// <summary>
-        /// A UniqueName clash only counts when the match belongs to the same parent.
-        /// GetConnectionByUniqueName returns only the first match across all customers.
+        /// A UniqueName clash only counts when the match belongs to the same parent, so the lookup
+        /// searches that parent's connections only.
         /// </summary>
         private bool IsOkToAdd(ConnectionSettings t)
         {
-            ConnectionSettings connSettings = GetConnectionByUniqueName(t.UniqueName);
+            ConnectionSettings connSettings = GetConnectionByUniqueName(t.UniqueName, t.ParentGuid);
             if (connSettings != null && connSettings.ParentGuid == t.ParentGuid)
                 return false;
 
@@ -377,11 +378,11 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         {
             UserSettings userSettings = null;
             // The user being updated is no duplicate of itself.
-            userSettings = GetUserByName(t.Name);
+            userSettings = GetUserByName(t.Name, t.ParentGuid);
             if (userSettings != null && userSettings.ParentGuid == t.ParentGuid && userSettings.Guid != t.Guid)
                 return false;
 
-            userSettings = GetUserBySid(t.Sid);
+            userSettings = GetUserBySid(t.Sid, t.ParentGuid);
             if (userSettings != null && userSettings.ParentGuid == t.ParentGuid && userSettings.Guid != t.Guid)
                 return false;
 
@@ -437,10 +438,12 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
             return null;
         }
 
-        private ConnectionSettings GetConnectionByUniqueName(string uniqueName)
+        private ConnectionSettings GetConnectionByUniqueName(string uniqueName, Guid parentGuid)
         {
             foreach (CustomerSettings cust in m_cydemexServerConnectionSettings.Customers)
             {
+                if (cust.Guid != parentGuid)
+                    continue;
                 foreach (ConnectionSettings item in cust.Connections)
                 {
                     // Unlike the customer and user lookups, which use case-sensitive Equals, this
@@ -474,12 +477,14 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
             return null;
         }
 
-        private UserSettings GetUserByName(string name)
+        private UserSettings GetUserByName(string name, Guid parentGuid)
         {
             foreach (CustomerSettings cust in m_cydemexServerConnectionSettings.Customers)
             {
                 foreach (ConnectionSettings item in cust.Connections)
                 {
+                    if (item.Guid != parentGuid)
+                        continue;
                     foreach (UserSettings user in item.Users)
                     {
                         if (user.Name.Equals(name))
@@ -493,12 +498,14 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
             return null;
         }
 
-        private UserSettings GetUserBySid(string sid)
+        private UserSettings GetUserBySid(string sid, Guid parentGuid)
         {
             foreach (CustomerSettings cust in m_cydemexServerConnectionSettings.Customers)
             {
                 foreach (ConnectionSettings item in cust.Connections)
                 {
+                    if (item.Guid != parentGuid)
+                        continue;
                     foreach (UserSettings user in item.Users)
                     {
                         if (user.Sid.Equals(sid))
