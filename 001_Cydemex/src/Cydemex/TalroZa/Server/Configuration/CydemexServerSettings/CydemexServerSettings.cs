@@ -108,6 +108,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
 		{
 			return new CydemexServerSettings 
 			{
+				ConfigVersion = this.ConfigVersion,
 				CommunicationSettings = this.CommunicationSettings.Clone()
 			};
 		}

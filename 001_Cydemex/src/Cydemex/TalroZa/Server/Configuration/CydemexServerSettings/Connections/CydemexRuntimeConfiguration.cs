@@ -746,10 +746,13 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 
 				// The Configurations row is deleted rather than the Connections row; the
 				// connection is removed through that relationship. entity is only looked up when
-				// ID is set, and the lookup can also return null.
-				entity.ConfigurationsReference.Load();
-				db.DeleteObject(entity.Configurations);
-				db.Save();
+				// ID is set, and the lookup can also return null: then there is no row to delete.
+				if (entity != null)
+				{
+					entity.ConfigurationsReference.Load();
+					db.DeleteObject(entity.Configurations);
+					db.Save();
+				}
 			}
 		}
 
@@ -788,8 +791,7 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
 			settings.ReportErrorToCydemex = this.ReportErrorToCydemex;
 			settings.RunScheduler = this.RunScheduler;
 			settings.Server = this.Server;
-			// The new user collection is attached to this instance, not to the copy.
-			settings.Users = new UserSettingsCollection(this);
+			settings.Users = new UserSettingsCollection(settings);
 			foreach (UserSettings userSetting in this.Users)
 			{
 				settings.Users.Add(userSetting.Clone());

@@ -63,7 +63,6 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
         protected internal override void Load()
         {
             base.Load();
-            Customers.AddRange(CustomerLoader.LoadCustomers());
             using (ConfigurationDatabase db = new ConfigurationDatabase())
             {
                 db.RunWithDeadlockRepeat(5, () =>
@@ -71,10 +70,11 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                     IQueryable<DateTime?> cs = DateChangedQueries.DateChangedQuery(db);
                     // Records the newest DateChanged across customers and connections.
                     // CheckForDatabaseChanges later compares against this value, so the value must
-                    // be set after the customers have been read.
+                    // be read before the customers are, or a change in between would go unseen.
                     DateChanged = cs.OrderByDescending(date => date).FirstOrDefault().GetValueOrDefault();
                 });
             }
+            Customers.AddRange(CustomerLoader.LoadCustomers());
         }
 
         protected internal override void Delete() { throw new NotImplementedException("Denna item ska inte gå att tabort då den är root"); }
@@ -211,8 +211,14 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings.Connections
                         lock (serializer)
                         {
                             serializer.UnknownElement += OnDeserializationUnknownElement;
-                            config = serializer.Deserialize(fileStream) as CydemexServerConnectionSettings;
-                            serializer.UnknownElement -= OnDeserializationUnknownElement;
+                            try
+                            {
+                                config = serializer.Deserialize(fileStream) as CydemexServerConnectionSettings;
+                            }
+                            finally
+                            {
+                                serializer.UnknownElement -= OnDeserializationUnknownElement;
+                            }
                             FileInfo fileInfo = new FileInfo(fileName);
                             config.LastFileWrite = fileInfo.LastWriteTime;
                         }
