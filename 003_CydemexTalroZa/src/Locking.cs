@@ -5,8 +5,8 @@ internal class Locking {
 	}
 
 	/// <summary>
-	/// A thread-static depth counter. While it is above zero, constructing any AbortableLockScope
-	/// on this thread throws.
+	/// A thread-static depth counter. While it is above zero, constructing an AbortableLockScope
+	/// that checks the blacklist, such as GlobalAbortableLockScope, on this thread throws.
 	/// </summary>
 	public class BlackListGlobalLockAcquiringScope : IDisposable {
 		[ThreadStatic()]
@@ -48,7 +48,7 @@ internal class Locking {
 		}
 
 		public AbortableLockScope(object m_SynchObject, bool CheckStaticLockBlackList) {
-			if (BlackListGlobalLockAcquiringScope.Blacklisted) {
+			if (CheckStaticLockBlackList && BlackListGlobalLockAcquiringScope.Blacklisted) {
 				throw new Exception("Att ta det globala asynctask-låset kan resultera i bästa fall i seriella aynkrona uppgifter, i värsta fall deadlock.");
 			}
 			m_SynchObject2 = m_SynchObject;

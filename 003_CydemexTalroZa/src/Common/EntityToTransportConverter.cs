@@ -118,11 +118,15 @@ namespace Cydemex.TalroZa.Common
 
 						if (primarkKey) {
 							// The constraint name is entity name, underscore, column name, for
-							// example "Customer_OrderId". The Contains check keeps a second key
-							// column from adding the same name twice.
+							// example "Customer_OrderId". A further key column joins the key
+							// already set, so the key spans every key column.
 							string constraintName = entityTypeName + "_" + aDataColumn.ColumnName;
 
-							if (!dataTableType.Constraints.Contains(constraintName)) {
+							if (dataTableType.PrimaryKey.Length > 0) {
+								List<DataColumn> keyColumns = new List<DataColumn>(dataTableType.PrimaryKey);
+								keyColumns.Add(aDataColumn);
+								dataTableType.PrimaryKey = keyColumns.ToArray();
+							} else if (!dataTableType.Constraints.Contains(constraintName)) {
 								dataTableType.Constraints.Add(constraintName, aDataColumn, true); //isPrimaryKey
 							}
 						}
@@ -158,10 +162,10 @@ namespace Cydemex.TalroZa.Common
 				// Criteria match only when every bit asked for is set on the attribute. See
 				// IsInIncludeCriteria.
 				if (attribute != null && attribute.IsInIncludeCriteria(criteria)) {
-					// With no column yet, a new one is named after the caption. Otherwise the
-					// existing column is wrapped, and the display hints are written into its
-					// ExtendedProperties.
-					FacadeDataColumn templateColumn = column == null ? new FacadeDataColumn(attribute.Caption, property.PropertyType) : new FacadeDataColumn(column);
+					// With no column yet, a new one is named after the caption, typed T for a
+					// Nullable<T> property. Otherwise the existing column is wrapped, and the
+					// display hints are written into its ExtendedProperties.
+					FacadeDataColumn templateColumn = column == null ? new FacadeDataColumn(attribute.Caption, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) : new FacadeDataColumn(column);
 
 					templateColumn.Caption = attribute.Caption;
 
@@ -214,7 +218,8 @@ namespace Cydemex.TalroZa.Common
 							column.ExtendedProperties.Add(PRIMARYKEY_EXTENDED_PROPERTY, true);
 						}
 					} else if (IncludeUnmarkedProperties && column == null) {
-						column = new DataColumn(property.Name, property.PropertyType);
+						// As above, a column cannot be Nullable<T>, so it takes T and allows DBNull.
+						column = new DataColumn(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
 					}
 
 					if (column != null && !String.IsNullOrEmpty(attribute.Name)) {

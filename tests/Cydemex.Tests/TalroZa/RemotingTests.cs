@@ -18,6 +18,11 @@ namespace Cydemex.Tests.TalroZa
             public void SetConnector(IConnector connector) { }
         }
 
+        public class Leverantor : IConnectorCreatable
+        {
+            public void SetConnector(IConnector connector) { }
+        }
+
         public class KundConnector : BaseConnector
         {
             private bool authenticated;
@@ -66,6 +71,8 @@ namespace Cydemex.Tests.TalroZa
             var open = new OpenConnector();
             Assert.Equal("ny", open.Create<Kund>().Namn);
             Assert.Throws<ArgumentException>(() => open.Create<Kund>(42));
+            // Only the types the connector lists may be created.
+            Assert.Throws<ArgumentException>(() => open.Create<Leverantor>());
             Assert.Throws<NotImplementedException>(() => open.DoAuthenticate("ord", "lösen", false));
         }
 

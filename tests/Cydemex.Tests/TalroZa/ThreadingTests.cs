@@ -165,5 +165,17 @@ namespace Cydemex.Tests.TalroZa
             Assert.IsType<InvalidOperationException>(second.Error);
             Assert.False(manager.UnregisterWork(second));
         }
+
+        [Fact]
+        public void AJobStartedAboveItsCostKeepsBracesInItsName()
+        {
+            // Nothing runs and the cost does not fit, so the job is started anyway with a warning.
+            var manager = new ThreadPoolManager("kostsam", 1, new ThreadPoolManager.CultureSetting(CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture));
+            bool ran = false;
+            var job = manager.RunWorkNoBlocking("{rapport}", "mall {0}", () => ran = true, () => 1000000, TaskInformationLogLevel.low);
+
+            Assert.True(job.Join(10000));
+            Assert.True(ran);
+        }
     }
 }

@@ -48,6 +48,18 @@ namespace Cydemex.Tests.TalroZa
             }
         }
 
+        public class Rad
+        {
+            [EntityConversion(true, false, false, true)]
+            public string Order { get; set; }
+            [EntityConversion(true, false, false, true)]
+            public int Nummer { get; set; }
+            [EntityConversion(2u, true, false, false, false)]
+            public int? Antal { get; set; }
+            [EntityConversion(2u, true, false, false, false), AlignRightHidden("Vikt")]
+            public decimal? Vikt { get; set; }
+        }
+
         public class Line : InterfaceDefinedExtractor.IExtractDefinition
         {
             public string Text { get; set; }
@@ -172,6 +184,22 @@ namespace Cydemex.Tests.TalroZa
             Assert.Null(adapter.FindReferenceByUniqueID("p7"));
             Assert.Throws<NullReferenceException>(() => adapter.AddEntity("p7"));
             Assert.Throws<Exception>(() => new EntityToTransportConverter<Owner>(new List<Owner>()).UpdateEntities(new DataTable()));
+        }
+
+        [Fact]
+        public void TwoKeyPropertiesMakeOneKeyAndNullablePropertiesOutsideTheCriteriaGetColumns()
+        {
+            var rows = new List<Rad> { new Rad { Order = "o1", Nummer = 1 }, new Rad { Order = "o1", Nummer = 2 } };
+            DataTable table = new EntityToTransportConverter<Rad>(rows).ExtractTable<DataTable>("rader");
+            Assert.Equal(new[] { "Order", "Nummer" }, table.PrimaryKey.Select(c => c.ColumnName));
+            Assert.Equal(2, table.Rows.Count);
+
+            var adapter = new ListToExtractableCollectionAdapter<Rad>(rows);
+            DataTable unmarked = EntityToTransportConverter.GetTableDefinition<DataTable>(adapter, true, 4u);
+            Assert.Equal(typeof(int), unmarked.Columns["Antal"].DataType);
+            Assert.True(unmarked.Columns["Antal"].AllowDBNull);
+            DataTable facadeOnly = EntityToTransportConverter.GetTableDefinition<DataTable>(adapter, false, 8u);
+            Assert.Equal(typeof(decimal), facadeOnly.Columns["Vikt"].DataType);
         }
 
         [Fact]

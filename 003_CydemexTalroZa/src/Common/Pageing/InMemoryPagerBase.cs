@@ -170,8 +170,9 @@ namespace Cydemex.TalroZa.Common.Pageing
 					if (prop == null)
 						return false;
 					
-					// otherwise compare the ids
-					return string.Compare(_UniqueID, prop.GetValue(suspect, null).ToString()) == 0;
+					// otherwise compare the ids; an item whose id is null matches nothing
+					object id = prop.GetValue(suspect, null);
+					return id != null && string.Compare(_UniqueID, id.ToString()) == 0;
 				}
 			}
 		}

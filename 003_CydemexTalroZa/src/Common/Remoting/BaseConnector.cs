@@ -68,6 +68,7 @@ namespace Cydemex.TalroZa.Common.Remoting
                     // subclass of a listed type does not count.
                     if (this.CreatableTypes.Where(s => s == typeof(T) ).Any())
                         return;
+                    throw new System.ArgumentException("Typen " + typeof(T).ToString() + " får inte skapas via denna connector");
                 }
                 else
                     throw new System.ArgumentException("Du måste instansiera en subklass till IConnectorCreatable");

@@ -104,11 +104,15 @@ namespace Cydemex.TalroZa.Common.Threading
 			{
 				using (new Locking.GlobalAbortableLockScope())
 				{
-					m_IsStarted = true;
-					// The holder binds the start argument to internalwork, because the pool only
-					// accepts a parameterless delegate.
-					StartArgumentGeneratedAnonymousMethodHolderClass wrapper = new StartArgumentGeneratedAnonymousMethodHolderClass(StartArgument, new InternalWorkDelegate(internalwork));
-					m_Task = GetThreadPoolManager().RunWorkNoBlocking(this.Name, this.m_Description, wrapper.callbackFunction, m_costdelegate, m_LogLevel);
+					// A caller that waited here for another Start finds the task started and queues nothing.
+					if (!m_IsStarted)
+					{
+						m_IsStarted = true;
+						// The holder binds the start argument to internalwork, because the pool only
+						// accepts a parameterless delegate.
+						StartArgumentGeneratedAnonymousMethodHolderClass wrapper = new StartArgumentGeneratedAnonymousMethodHolderClass(StartArgument, new InternalWorkDelegate(internalwork));
+						m_Task = GetThreadPoolManager().RunWorkNoBlocking(this.Name, this.m_Description, wrapper.callbackFunction, m_costdelegate, m_LogLevel);
+					}
 				}
 			}
 			return m_Task.UniqueID;

@@ -344,8 +344,12 @@ namespace Cydemex.TalroZa.Common.Threading
 			{
 				using (new Locking.GlobalAbortableLockScope())
 				{
-					m_IsStarted = true;
-					m_Task = GetThreadPoolManager().RunWorkNoBlocking(this.Name, this.m_Description, internalwork, m_costdelegate, m_LogLevel);
+					// A caller that waited here for another Start finds the task started and queues nothing.
+					if (!m_IsStarted)
+					{
+						m_IsStarted = true;
+						m_Task = GetThreadPoolManager().RunWorkNoBlocking(this.Name, this.m_Description, internalwork, m_costdelegate, m_LogLevel);
+					}
 				}
 			}
 			return m_Task.UniqueID;

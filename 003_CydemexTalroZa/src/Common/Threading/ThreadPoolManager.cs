@@ -360,8 +360,8 @@ namespace Cydemex.TalroZa.Common.Threading
                         if (forced)
                             {
                             CydemexEventLog.EventLogWriteWarning(
-                                string.Format("Kö {0} - Systemet startar ett bakgrundsjobb trots att den uppskattade totalkostnaden överskrids. " + message,
-                                    queueName));
+                                string.Format("Kö {0} - Systemet startar ett bakgrundsjobb trots att den uppskattade totalkostnaden överskrids. ",
+                                    queueName) + message);
                             }
                         else
                             {
@@ -700,7 +700,7 @@ namespace Cydemex.TalroZa.Common.Threading
                         {
                         AbortMethod = WorkingThreadAbort;
                         }
-                    ThreadPool.QueueUserWorkItem(AbortMethod, CurrentThread); 
+                    ThreadPool.QueueUserWorkItem(AbortMethod, this); 
                     return true;
                     }
                 else
@@ -868,7 +868,13 @@ namespace Cydemex.TalroZa.Common.Threading
             /// <param name="s"></param>
             private static void WorkingThreadAbort(object s)
                 {
-                (s as Thread).Abort();
+                // The thread is read when the abort runs: a job that has finished meanwhile has
+                // none, and its former thread may already run other work.
+                Thread thread = (s as Task).CurrentThread;
+                if (thread != null)
+                    {
+                    thread.Abort();
+                    }
                 }
             }
 
