@@ -126,7 +126,7 @@ namespace Cydemex.TalroZa.Common.Remoting
                     }
                 }
             }
-            throw new ArgumentException("Instans av typen "+_Temp.ToString()+" med parametern av typen "+ reference.GetType().ToString() + Environment.NewLine + "kunde inte skapas av CydemexServerConnector!");
+            throw new ArgumentException("Instans av typen "+_Temp.ToString()+" med parametern av typen "+ (reference == null ? "null" : reference.GetType().ToString()) + Environment.NewLine + "kunde inte skapas av CydemexServerConnector!");
         }
 
         /// <summary>
