@@ -173,11 +173,11 @@ namespace Cydemex.TalroZa.SqlServerCe
               // Create a security identifier for the Everyone group.  
               SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
 
-              // Create a new access control rule to allow everyone with  
-              // full control to the folder.  
+              // Create a new access control rule to allow everyone to  
+              // read and execute the folder.  
               FileSystemAccessRule everyoneFileSystemAccessRule =
                 new FileSystemAccessRule(everyone, 
-                                         FileSystemRights.FullControl,
+                                         FileSystemRights.ReadAndExecute,
                                          AccessControlType.Allow);
 
               FileSecurity fSecurity = File.GetAccessControl(_sqlCeRuntimeBinaryFolder);
