@@ -48,9 +48,9 @@ namespace Cydemex.TalroZa.Validation
 
             // The extension is lower-cased so ".EXE" is blocked too; a name without an extension
             // gives an empty string and is allowed.
-            string extension = Path.GetExtension(fileName).ToLower();
+            // Trailing dots and spaces are dropped first, as Windows drops them when it stores the file.
+            string extension = Path.GetExtension(fileName.TrimEnd('.', ' ')).ToLower();
 
-            // A name ending in a dot has an empty extension and passes.
             return !extensionsNotAllowedToUploadInternal.Contains(extension);
 
         }

@@ -122,6 +122,21 @@ namespace Cydemex.Tests.TalroZa
         }
 
         [Fact]
+        public void DecimalHoursWithADotAreReadInACultureWithADecimalPoint()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(TimeSpan.FromMinutes(90), TimeUtilities.HourMinutesToTimeSpan("1.5"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void IntervalsAreHalfOpenAndEveryOverlapKindIsTold()
         {
             DateTime d = new DateTime(2020, 6, 15);

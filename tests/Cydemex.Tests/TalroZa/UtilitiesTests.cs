@@ -40,6 +40,7 @@ namespace Cydemex.Tests.TalroZa
 
             Assert.Equal(Rattighet.Radera, EnumUtilities.Navigator<Rattighet>.Next(Rattighet.Radera));
             Assert.Equal(Rattighet.Ingen, EnumUtilities.Navigator<Rattighet>.Previous(Rattighet.Ingen));
+            Assert.Equal(Rattighet.Ingen, EnumUtilities.Navigator<Rattighet>.Previous(Rattighet.Las | Rattighet.Radera));
             Assert.Equal(Rattighet.Skriv, EnumUtilities.Navigator<Rattighet>.NextBounded(Rattighet.Skriv, Rattighet.Skriv));
             Assert.Equal(Rattighet.Las, EnumUtilities.Navigator<Rattighet>.PreviousBounded(Rattighet.Skriv, Rattighet.Ingen));
             Assert.Equal(Rattighet.Skriv, EnumUtilities.Navigator<Rattighet>.PreviousBounded(Rattighet.Las, Rattighet.Skriv));
@@ -88,6 +89,27 @@ namespace Cydemex.Tests.TalroZa
             Assert.Equal("2021-01-01", table.Rows[1]["Datum"]);
             Assert.Equal(new DateTime(2020, 6, 15).ToString(), table.Rows[0]["Datum"]);
             Assert.False(table.Columns.Contains("Datum_duplicate"));
+        }
+
+        [Fact]
+        public void DuplicateAndRestoreTakeDeletedRowsAndNullDates()
+        {
+            var helper = new DataSetCompatibilityHelper();
+            var table = new DataTable();
+            table.Columns.Add("Datum", typeof(DateTime));
+            table.Rows.Add(new DateTime(2020, 6, 15));
+            table.Rows.Add(DBNull.Value);
+            table.AcceptChanges();
+            table.Rows[0].Delete();
+
+            helper.DuplicateColumn(table, "Datum");
+            helper.ChangeDataType(table, "Datum", typeof(string));
+            table.Rows[1]["Datum"] = "2021-01-01";
+            helper.RestoreUnchangedValuesFromDuplicateColumn(table, "Datum", typeof(DateTime));
+
+            Assert.Equal(DataRowState.Deleted, table.Rows[0].RowState);
+            Assert.Equal("2021-01-01", table.Rows[1]["Datum"]);
+            Assert.Equal(DBNull.Value, table.Rows[1]["Datum_duplicate"]);
         }
 
         private static byte[] Photo(int width, int height)

@@ -11,6 +11,8 @@ namespace Cydemex.Tests.TalroZa
         {
             Assert.False(FileValidator.IsAllowedFileExtension(@"C:\upload\Rapport.EXE"));
             Assert.True(FileValidator.IsAllowedFileExtension("cv.pdf"));
+            Assert.False(FileValidator.IsAllowedFileExtension("Rapport.exe."));
+            Assert.False(FileValidator.IsAllowedFileExtension("Rapport.bat "));
             Assert.StartsWith(".exe, .com, .bat", FileValidator.ExtensionsToReject);
 
             CollationValidator.Validate("CREATE TABLE #Kund (Namn varchar(50) COLLATE DATABASE_DEFAULT, Id int) INSERT INTO #Kund SELECT 'a', 1");

@@ -105,6 +105,7 @@ namespace Cydemex.TalroZa.Server.AutoInloggning
                             // Turns "CN=Anna" into "Anna"; removes every "CN=" occurrence in the
                             // name.
                             name = de.Name.Replace("CN=", "");
+                            de.Dispose();
 
                             // Keyed by SID hex, so a duplicate SID throws and is rewrapped by the
                             // catch below.

@@ -501,7 +501,7 @@ namespace Cydemex.TalroZa.Server.Common
             else
             {
                 if (tid.IndexOf(".") > 0)
-                    tid = tid.Replace(".", ",");
+                    tid = tid.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
                 Result = TimeSpan.FromHours(System.Convert.ToDouble(tid));
             }

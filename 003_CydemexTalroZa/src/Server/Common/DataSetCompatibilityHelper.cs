@@ -36,7 +36,8 @@ namespace Cydemex.TalroZa.Server.Common
 			
 			foreach (DataRow row in table.Rows)
 			{
-				row[duplicateName] = row[originalName];
+				if (row.RowState != DataRowState.Deleted)
+					row[duplicateName] = row[originalName];
 			}
 
 			if (acceptedChanges)
@@ -94,7 +95,7 @@ namespace Cydemex.TalroZa.Server.Common
 						currentValue = row[columnName];
 						duplicateValue = row[duplicateColumnName];
 
-						typeOfDate = Convert.ChangeType(duplicateValue, temporaryDataType);
+						typeOfDate = duplicateValue == DBNull.Value ? duplicateValue : Convert.ChangeType(duplicateValue, temporaryDataType);
 
 						if (typeOfDate.ToString() == currentValue.ToString())
 						{

@@ -109,7 +109,7 @@ namespace Cydemex.TalroZa.Server.Common.Utilities
 				int idx = Array.FindIndex(values, v => v.Equals(val));
 				// Returns the first value when val is first; a value that is not found gives index
 				// -1 and returns the first value.
-				if (idx != 0)
+				if (idx > 0)
 					return values[idx - 1];
 				else
 					return values[0];

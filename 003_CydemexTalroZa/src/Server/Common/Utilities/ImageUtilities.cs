@@ -16,8 +16,10 @@ namespace Cydemex.TalroZa.Server.Common.Utilities
 			bool isChanged = false;
 
 			Image img = null;
+			// The image is copied so that it does not need the stream after this.
 			using (MemoryStream ms = new MemoryStream(bytes, true))
-				img = Image.FromStream(ms);
+			using (Image original = Image.FromStream(ms))
+				img = new Bitmap(original);
 
 			if (img != null && width > 0 && height > 0)
 			{
