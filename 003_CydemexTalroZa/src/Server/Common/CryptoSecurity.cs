@@ -420,8 +420,8 @@ namespace Cydemex.TalroZa.Server.Common
                 fOut = string.Empty;
             if (fIn == null)
                 fIn = string.Empty;
-            System.IO.FileStream fsInput;
-            System.IO.FileStream fsOutput;
+            System.IO.FileStream fsInput = null;
+            System.IO.FileStream fsOutput = null;
             System.Security.Cryptography.PasswordDeriveBytes pdb;
             System.Security.Cryptography.CryptoStream cs;
             int rdLength;
@@ -452,6 +452,13 @@ namespace Cydemex.TalroZa.Server.Common
             catch
             {
                 throw new Exception();//無法加密此檔案
+            }
+            finally
+            {
+                if (fsOutput != null)
+                    fsOutput.Close();
+                if (fsInput != null)
+                    fsInput.Close();
             }
         }
 

@@ -265,7 +265,7 @@ namespace Cydemex.TalroZa.Server.Common
 								Year = Datum.Substring(0, 2);
 								Month = Datum.Substring(3, 2);
 								Day = Datum.Substring(6, 2);
-								Year = DateTime.Now.ToString().Substring(0, 2) + Year;
+								Year = DateTime.Now.Year.ToString().Substring(0, 2) + Year;
 							}
 							else
 							{

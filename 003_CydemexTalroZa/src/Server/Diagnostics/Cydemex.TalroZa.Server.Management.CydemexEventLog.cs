@@ -36,9 +36,9 @@ namespace Cydemex.TalroZa.Server.Diagnostics
 
                 // Writing requires that the "CydemexServer" source already exists, or that the
                 // process has the rights to create it.
-                EventLog EL = new EventLog("TalroZa Server",
-                    System.Environment.MachineName, "CydemexServer");
-                EL.WriteEntry(message + sb.ToString(), entryType);
+                using (EventLog EL = new EventLog("TalroZa Server",
+                    System.Environment.MachineName, "CydemexServer"))
+                    EL.WriteEntry(message + sb.ToString(), entryType);
             }
             catch
             {
