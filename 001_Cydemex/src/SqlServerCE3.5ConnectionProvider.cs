@@ -73,7 +73,7 @@ class SqlServerCeDatabaseProvider : ConfigurationDatabaseProvider {
             try {
                 // Ser till så att alla har läsa/skriv rättigheter.
                 SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                FileSystemAccessRule rule = new FileSystemAccessRule(everyone, FileSystemRights.FullControl, AccessControlType.Allow);
+                FileSystemAccessRule rule = new FileSystemAccessRule(everyone, FileSystemRights.Read | FileSystemRights.Write, AccessControlType.Allow);
                 FileSecurity fsec = File.GetAccessControl(databaseFilePath);
                 fsec.AddAccessRule(rule);
                 File.SetAccessControl(databaseFilePath, fsec);

@@ -32,6 +32,50 @@ namespace Cydemex.Tests.Configuration
         }
 
         [Fact]
+        public void SettingsWithoutAStoredRowAreDeletedAndSavedAsOneRow()
+        {
+            using (new TempConfigurationDatabase())
+            {
+                var item = new BatchConfigurationItem();
+                item.Load();
+                var job = new Job { Id = "1", Name = "Nattjobb" };
+                item.JobSettings.Add(job);
+                item.JobSettings.SaveSettings(job);
+                var other = new BatchConfigurationItem();
+                other.Load();
+                other.JobSettings.Delete();
+
+                // The job keeps the ID of the row deleted elsewhere; saving it twice stores it once.
+                item.JobSettings.SaveSettings(job);
+                item.JobSettings.SaveSettings(job);
+                using (var db = new ConfigurationDatabase())
+                    Assert.Equal(1, db.ConfigurationsSettings.Count());
+
+                item.JobSettings.Add(new Job { Id = "2", Name = "Ej sparat" });
+                item.JobSettings.Delete();
+                Assert.Empty(item.JobSettings);
+                var reloaded = new BatchConfigurationItem();
+                reloaded.Load();
+                Assert.Empty(reloaded.JobSettings);
+            }
+        }
+
+        [Fact]
+        public void AnItemsOwnSaveIsNoDatabaseChangeButAnotherSaveIs()
+        {
+            using (new TempConfigurationDatabase())
+            {
+                var item = new BatchConfigurationItem();
+                item.Load();
+                item.Save();
+                Assert.False(item.CheckForDatabaseChanges());
+
+                new BatchConfigurationItem().Save();
+                Assert.True(item.CheckForDatabaseChanges());
+            }
+        }
+
+        [Fact]
         public void CustomersLoadWithTheirConnectionsAndSettingsAndGoWithTheirConfiguration()
         {
             using (new TempConfigurationDatabase())

@@ -122,6 +122,10 @@ namespace Cydemex.Tests.Configuration
             Assert.Equal("00:01", start.Text);
             Assert.Equal(DateTime.Today.AddHours(7).AddMinutes(30), start.Parse("07:30"));
             Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)start.Property.GetEditor(typeof(UITypeEditor))).GetEditStyle(start));
+            window.EndTime = DateTime.Today.AddHours(8);
+            window.StartTime = DateTime.Today.AddHours(7);
+            Assert.ThrowsAny<Exception>(() => start.Property.SetValue(window, DateTime.Today.AddHours(9)));
+            Assert.Equal(DateTime.Today.AddHours(7), window.StartTime);
 
             // Text the converters cannot read is refused, so the grid keeps the old value.
             Assert.ThrowsAny<Exception>(() => new Context(rekryt, "ContentSettings").Parse("Bara en titel"));

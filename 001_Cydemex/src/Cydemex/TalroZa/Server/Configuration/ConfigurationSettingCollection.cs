@@ -126,7 +126,7 @@ namespace Cydemex.TalroZa.Server.Configuration
                     });
 
                     // A new row gets a fresh Guid, which is written back to the setting further
-                    // down only when the setting's ID is Guid.Empty.
+                    // down.
                     if (entity == null)
                     {
                         entity = new ConfigurationsSettings
@@ -152,9 +152,9 @@ namespace Cydemex.TalroZa.Server.Configuration
                         entity.DateChanged = DateTime.Now;
                     }
 
-                    // Gives a newly stored setting the row's ID, so the next save updates that row
-                    // instead of adding a duplicate.
-                    if (setting.ID == Guid.Empty)
+                    // Gives a newly stored setting the row's ID, also when its old ID had no row, so
+                    // the next save updates that row instead of adding a duplicate.
+                    if (setting.ID != entity.ID)
                     {
                         setting.ID = entity.ID;
                     }
@@ -203,9 +203,10 @@ namespace Cydemex.TalroZa.Server.Configuration
                 // shrinks it on each pass.
                 for (var i = settings.Length - 1; i >= 0; i--)
                 {
-                    // If no row matches the setting, null is passed to DeleteObject.
+                    // A setting with no stored row is only removed from the list.
                     var dbSetting = GetDbConfigurationSettingItem(dbConfiguration, settings[i]);
-                    db.DeleteObject(dbSetting);
+                    if (dbSetting != null)
+                        db.DeleteObject(dbSetting);
                     Remove(settings[i]);
                 }
                 db.Save();

@@ -98,8 +98,11 @@ namespace Cydemex.TalroZa.Server.Configuration
             using (ConfigurationDatabase db = new ConfigurationDatabase())
             {
                 var entity = this.GetEntity(db);
-                this.SaveToDatabase(db, entity);
+                entity = this.SaveToDatabase(db, entity);
                 db.Save();
+                // Takes the new timestamp, so this item's own save is not reported by
+                // CheckForDatabaseChanges as a change made elsewhere.
+                this.DateChanged = entity.DateChanged ?? DateTime.MinValue;
             }
 
             ConfigurationSettings.SaveSettings();

@@ -34,15 +34,15 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
         public DateTime StartTime
         {
             get { return m_starttime; }
-            // Checks against the other end right after assigning, once that end has been set, so
+            // Checks against the other end before assigning, once that end has been set, so
             // a window read from XML is not compared with the default end. A value that throws
-            // has already been stored.
+            // is not stored.
             set
             {
+                if (m_endSet)
+                    ValidateDate(value, m_endtime);
                 m_starttime = value;
                 m_startSet = true;
-                if (m_endSet)
-                    ValidateDate();
             }
         }
 
@@ -55,18 +55,18 @@ namespace Cydemex.TalroZa.Server.Configuration.CydemexServerSettings
             get { return m_endtime; }
             set
             {
+                if (m_startSet)
+                    ValidateDate(m_starttime, value);
                 m_endtime = value;
                 m_endSet = true;
-                if (m_startSet)
-                    ValidateDate();
             }
         }
 
-        private void ValidateDate()
+        private void ValidateDate(DateTime startTime, DateTime endTime)
         {
             // Compares full DateTime values, date included. A start equal to the end is rejected
             // too.
-            if (this.StartTime >= this.EndTime)
+            if (startTime >= endTime)
                 throw new ConfigurationException("Från tiden får inte vara större än till tiden.");
         }
 

@@ -733,7 +733,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         internal bool FileExists(string p)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("select count(*) from FILES where PATH like @PATH");
+            sb.AppendLine("select count(*) from FILES where PATH=@PATH");
             bool result = false;
             using (SqlConnection sqlCon = new SqlConnection(connectionString))
             {
@@ -755,7 +755,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         internal void DeleteFile(string p)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("delete from FILES where PATH like @PATH");
+            sb.AppendLine("delete from FILES where PATH=@PATH");
             using (SqlConnection sqlCon = new SqlConnection(connectionString))
             {
                 sqlCon.Open();
@@ -797,7 +797,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     // Matches every path starting with p; the returned entries have
                     // serverDataFolder and one separator cut off, e.g. folder C:\D with C:\D\a.txt
                     // yields a.txt. A path shorter than that prefix makes Substring throw.
-                    sqlcmd.Parameters.AddWithValue("@PATH", string.Format("{0}%", p));
+                    sqlcmd.Parameters.AddWithValue("@PATH", string.Format("{0}%", p.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]")));
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         adapter.SelectCommand = sqlcmd;
@@ -868,7 +868,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     sb.AppendLine("delete from FILES where PATH like @TARGETPATH");
                     using (SqlCommand sqlcmd = new SqlCommand(sb.ToString(), sqlCon, transaction))
                     {
-                        sqlcmd.Parameters.AddWithValue("@TARGETPATH", targetPath + '%');
+                        sqlcmd.Parameters.AddWithValue("@TARGETPATH", targetPath.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + '%');
                         sqlcmd.ExecuteNonQuery();
                     }
                     StringBuilder sb2 = new StringBuilder();
@@ -881,7 +881,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     using (SqlCommand sqlcmd = new SqlCommand(sb2.ToString(), sqlCon, transaction))
                     {
                         sqlcmd.Parameters.AddWithValue("@SOURCEPATH", sourcePath);
-                        sqlcmd.Parameters.AddWithValue("@SOURCEPATHTHENWILDCARD", sourcePath + '%');
+                        sqlcmd.Parameters.AddWithValue("@SOURCEPATHTHENWILDCARD", sourcePath.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + '%');
                         sqlcmd.Parameters.AddWithValue("@TARGETPATH", targetPath);
                         sqlcmd.ExecuteNonQuery();
                     }
@@ -894,7 +894,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         {
             RekrytFileInfo info = new RekrytFileInfo();
             StringBuilder sb = new StringBuilder();
-            // Uses an exact match, unlike the LIKE used by the other FILES queries.
+            // Uses an exact match, like FileExists and DeleteFile.
             sb.AppendLine("select CREATIONTIME, LASTWRITETIME from FILES where PATH=@PATH");
             using (SqlConnection sqlCon = new SqlConnection(connectionString))
             {
