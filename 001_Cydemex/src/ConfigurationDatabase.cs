@@ -9,14 +9,14 @@ using Cydemex.TalroZa.Server.Configuration.Data.Model;
 using Cydemex.TalroZa.SqlServerCe;
 
 /// <summary>
-/// Contexts share one per-thread provider; a flag marks that a context is alive on the thread so
-/// the provider cannot be replaced under it.
+/// Contexts share one per-thread provider; a count of the contexts alive on the thread keeps
+/// the provider from being replaced under them.
 /// </summary>
 internal class ConfigurationDatabase : Cydemex.TalroZa.Server.Configuration.Data.Model.ConfigurationDatabaseContext
 {
     // bör inte skapa prolem has och det ligger i Thread Lokalt minne, kan lösa fler problem framåt
     [ThreadStatic]
-    private static bool mScopeDatabaseContext;
+    private static int mScopeDatabaseContext;
     [ThreadStatic]
     private static ConfigurationDatabaseProvider mDatabaseProvider;
     private static Version mProgramVersion;
@@ -24,8 +24,8 @@ internal class ConfigurationDatabase : Cydemex.TalroZa.Server.Configuration.Data
     static ConfigurationDatabase()
     {
         // The static constructor runs on one thread only; other threads start with the
-        // ThreadStatic defaults, which are also false and null.
-        mScopeDatabaseContext = false;
+        // ThreadStatic defaults, which are also 0 and null.
+        mScopeDatabaseContext = 0;
 
         try
         {
@@ -52,7 +52,7 @@ internal class ConfigurationDatabase : Cydemex.TalroZa.Server.Configuration.Data
     {
         // Set before any context work so that replacing the provider on this thread throws while
         // the context lives.
-        mScopeDatabaseContext = true;
+        mScopeDatabaseContext++;
     }
 
     public static Version ProgramVersion
@@ -81,7 +81,7 @@ internal class ConfigurationDatabase : Cydemex.TalroZa.Server.Configuration.Data
             // thread.
             if (mDatabaseProvider != null)
             {
-                if (mScopeDatabaseContext)
+                if (mScopeDatabaseContext > 0)
                     throw new ConfigurationException("Det är inte tillåtet att byta DatabaseProvider inuti ett ConfigurationDatabase scope.");
                 else
                     mDatabaseProvider.Dispose();
@@ -127,9 +127,9 @@ internal class ConfigurationDatabase : Cydemex.TalroZa.Server.Configuration.Data
         }
         finally
         {
-            // Cleared even when the base dispose throws, so the provider can be replaced
-            // afterwards.
-            mScopeDatabaseContext = false;
+            // Counted down even when the base dispose throws, so the provider can be replaced
+            // once the last context on the thread is gone.
+            mScopeDatabaseContext--;
         }
     }
 }

@@ -56,7 +56,7 @@ class DeadlockRetry {
                         continue;
                     }
                     // Inte deadlockException, så kasta
-                    throw ex;
+                    throw;
                 }
             }
         } finally {

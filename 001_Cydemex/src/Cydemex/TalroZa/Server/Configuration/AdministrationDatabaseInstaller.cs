@@ -189,22 +189,23 @@ namespace Cydemex.TalroZa.Server.Configuration
                     // Polls once a second for up to 10 seconds until the new database accepts
                     // connections. After the tenth failed attempt, the finally block throws.
                     int seconds = 10;
+                    bool connected = false;
                     while (seconds > 0)
                     {
                         try
                         {
                             System.Threading.Thread.Sleep(1000);
-                            if(this.TestConnection())
+                            connected = this.TestConnection();
+                            if(connected)
                                 break;
                         }
                         finally
                         {
                             // The decrement and the timeout check sit in finally so they also run
-                            // when TestConnection is true and the loop breaks. The seconds <= 0
-                            // test only trips when the last attempt has failed, because break
-                            // skips the next check.
+                            // when TestConnection is true and the loop breaks. The timeout only
+                            // trips when the last attempt has failed, not when it connected.
                             seconds--;
-                            if (seconds <= 0)
+                            if (seconds <= 0 && !connected)
                                 throw new ConfigurationException("Det gick inte att ansluta till administrationsdatabasen. Kontrollera att du angivit korrekta inloggningsuppgifter till databasen.");
                         }
                     }

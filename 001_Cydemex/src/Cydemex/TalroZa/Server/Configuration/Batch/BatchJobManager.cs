@@ -13,26 +13,30 @@ namespace Cydemex.TalroZa.Server.Configuration.Batch
     public class BatchJobManager : ManagerBase
     {
         private static BatchJobManager _current;
+        private static readonly object _currentLock = new object();
 
         private BatchConfigurationItem _ciJobStorage = new BatchConfigurationItem();
 
         /// <summary>
-        /// Created lazily without a lock, so two threads calling this at once can each create and
-        /// load an instance.
+        /// Created lazily under a lock, so two threads calling this at once share one loaded
+        /// instance.
         /// </summary>
         public static BatchJobManager Current
         {
             get
             {
-                if (_current == null)
+                lock (_currentLock)
                 {
-                    _current = new BatchJobManager();
-                    // Loads the stored jobs into the collection once, so that the later Delete
-                    // calls can find them.
-                    _current._ciJobStorage.Load();
-                }
+                    if (_current == null)
+                    {
+                        _current = new BatchJobManager();
+                        // Loads the stored jobs into the collection once, so that the later Delete
+                        // calls can find them.
+                        _current._ciJobStorage.Load();
+                    }
 
-                return _current;
+                    return _current;
+                }
             }
         }
 

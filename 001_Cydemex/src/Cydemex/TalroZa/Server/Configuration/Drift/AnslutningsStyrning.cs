@@ -77,11 +77,12 @@ namespace Cydemex.TalroZa.Server.Configuration.Drift
 
 
         /// <summary>
-        /// Lets the grid create new instances of the expandable value.
+        /// The grid edits the expanded list in place; CreateInstance is not overridden, so the grid
+        /// must not replace the list with a new instance.
         /// </summary>
         public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
         {
-            return true;
+            return false;
         }
     }
 

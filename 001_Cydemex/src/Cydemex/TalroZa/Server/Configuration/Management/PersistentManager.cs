@@ -818,7 +818,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         internal byte[] GetFileData(string p)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("select DATA from FILES where PATH like @PATH");
+            sb.AppendLine("select DATA from FILES where PATH=@PATH");
             using (SqlConnection sqlCon = new SqlConnection(connectionString))
             {
                 sqlCon.Open();
@@ -829,8 +829,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     {
                         DataTable result = new DataTable();
                         adapter.Fill(result);
-                        // Anything other than exactly one match, including none, throws, because a
-                        // LIKE pattern may match several paths.
+                        // Anything other than exactly one match, including none, throws.
                         if (result.Rows.Count != 1)
                             throw new Exception(string.Format("Felaktigt antal poster med PATH={0}", p));
                         return (byte[])result.Rows[0][0];
@@ -894,7 +893,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
         {
             RekrytFileInfo info = new RekrytFileInfo();
             StringBuilder sb = new StringBuilder();
-            // Uses an exact match, like FileExists and DeleteFile.
+            // Uses an exact match, like the other FILES queries on a single path.
             sb.AppendLine("select CREATIONTIME, LASTWRITETIME from FILES where PATH=@PATH");
             using (SqlConnection sqlCon = new SqlConnection(connectionString))
             {
