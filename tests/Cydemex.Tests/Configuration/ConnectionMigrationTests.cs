@@ -168,8 +168,12 @@ namespace Cydemex.Tests.Configuration
                 Assert.ThrowsAny<Exception>(() => reread.GetSettingsForTicket(Guid.Empty, out server, out database, out user, out password));
                 Assert.ThrowsAny<Exception>(() => reread.GetAliasInfo("Saknas"));
 
-                // Updating an alias replaces it; renaming onto a name in use leaves both as they were.
+                // Updating an alias keeps its other values and its ticket; renaming onto a name in use
+                // leaves both as they were.
                 reread.UpdateAlias("lon", EnumDatabaseType.MSSQL, "", "sql3", "lon", "sa", "Lösen3");
+                Assert.True(reread.get_CydemexTester("lon"));
+                reread.GetSettingsForTicket(ticket, out server, out database, out user, out password);
+                Assert.Equal(new[] { "sql3", "lon", "sa", "Lösen3" }, new[] { server, database, user, password });
                 reread.RenameAlias("Tid", "lon");
                 reread.RenameAlias("Tid", "Tidterminal");
                 reread.DeleteAlias("LON");

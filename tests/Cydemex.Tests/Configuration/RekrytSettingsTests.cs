@@ -66,6 +66,11 @@ namespace Cydemex.Tests.Configuration
                 Assert.Equal("Jobb", manager.LoadConfiguration(new Uri("http://webb/jobb/Default.aspx")).ContentSettings.Title);
                 Assert.Equal("Rekryt", manager.LoadConfiguration(new Uri("http://webb/rekryt/Default.aspx")).ContentSettings.Title);
                 Assert.Contains("http://webb/annan/", Assert.Throws<Exception>(() => manager.LoadConfiguration(new Uri("http://webb/annan/Default.aspx"))).Message);
+
+                // A site without an address is passed over while the others are matched by address.
+                all.RekrytSettings = new[] { Site("Utan adress", ""), Site("Jobb", "http://webb/jobb/Default.aspx") };
+                NewManager().SaveConfiguration(all);
+                Assert.Equal("Jobb", NewManager().LoadConfiguration(new Uri("http://webb/jobb/Default.aspx")).ContentSettings.Title);
             }
         }
 

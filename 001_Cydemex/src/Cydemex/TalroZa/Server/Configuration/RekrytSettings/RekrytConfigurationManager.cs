@@ -123,6 +123,9 @@ namespace Cydemex.TalroZa.Server.Configuration.RekrytSettings
                         // aliases.
                         retVal = Array.Find(settings.RekrytSettings, delegate(RekrytSettings suspect)
                         {
+                            // A setting without a CompleteUrl cannot be matched by address.
+                            if (string.IsNullOrEmpty(suspect.CompleteUrl))
+                                return false;
                             Uri temp = new Uri(suspect.CompleteUrl);
 
                             string suspectKey = CalculateKey(temp);

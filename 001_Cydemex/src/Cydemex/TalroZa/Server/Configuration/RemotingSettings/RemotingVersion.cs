@@ -114,12 +114,14 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
 
         public override bool Equals(Object obj)
         {
-            // Any DBNull counts as equal. Any other non-RemotingVersion argument throws
-            // InvalidCastException on the cast, and null throws NullReferenceException below.
+            // Any DBNull counts as equal. Null and any other non-RemotingVersion argument are
+            // not equal.
             if (obj is DBNull)
                 return true;
 
-            var peer = (RemotingVersion)obj;
+            var peer = obj as RemotingVersion;
+            if (peer == null)
+                return false;
 
             // Null Name, Hostheader or MachineName on this instance throws here. Reading Version
             // may also assign the lazy default.

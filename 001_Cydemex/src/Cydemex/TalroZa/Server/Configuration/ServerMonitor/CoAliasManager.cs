@@ -193,11 +193,12 @@ namespace Cydemex.TalroZa.Server.Configuration.ServerMonitor
 			try
 			{
 				EncryptionHelper ee = EncryptionHelper.GetEncryptionHelper();
-				TAliasInfo ai = new TAliasInfo();
+				// An existing alias keeps its other values and its guid, so tickets already handed out stay valid.
+				TAliasInfo ai = AliasExists(AliasName) ? GetAliasInfo(AliasName) : new TAliasInfo();
 				ai.Name = AliasName.ToUpper();
 				ai.ServerName = Servername;
 				ai.DatabaseName = Databasename;
-				ai.Guid = Guid.NewGuid().ToString();
+				ai.Guid = ai.Guid ?? Guid.NewGuid().ToString();
 				ai.UserName = ee.EnCrypt(UserName);
 				ai.Password = ee.EnCrypt(Password);
 
