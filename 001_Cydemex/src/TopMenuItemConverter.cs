@@ -55,10 +55,9 @@ internal class TopMenuItemConverter : ExpandableObjectConverter
             string[] temp = v.Split(",".ToCharArray());
 
             TopMenuItem retVal = new TopMenuItem();
-            // Only text between the first and second '=' is kept, so a link containing '=' is cut
-            // there.
-            retVal.DisplayName = temp[0].Split("=".ToCharArray())[1].Trim();
-            retVal.Link = temp[1].Split("=".ToCharArray())[1].Trim();
+            // Everything after a part's first '=' is kept, so a link containing '=' stays whole.
+            retVal.DisplayName = temp[0].Split("=".ToCharArray(), 2)[1].Trim();
+            retVal.Link = temp[1].Split("=".ToCharArray(), 2)[1].Trim();
 
             return retVal;
         }

@@ -115,6 +115,9 @@ namespace Cydemex.Tests.Configuration
             var item = (TopMenuItem)TypeDescriptor.GetConverter(typeof(TopMenuItem)).ConvertFromString("Rubrik=Kontakt, Länk=http://cydemex.se/kontakt");
             Assert.Equal("Kontakt", item.DisplayName);
             Assert.Equal("http://cydemex.se/kontakt", item.Link);
+            var menuConverter = TypeDescriptor.GetConverter(typeof(TopMenuItem));
+            var search = (TopMenuItem)menuConverter.ConvertFromString(menuConverter.ConvertToString(new TopMenuItem("Sök", "http://cydemex.se/sok.aspx?typ=jobb")));
+            Assert.Equal("http://cydemex.se/sok.aspx?typ=jobb", search.Link);
 
             // A time of day typed into the scheduler window, on a property that offers no editor.
             var window = new TidAnalysSchedulerTaskTimeRestriction();

@@ -170,6 +170,9 @@ namespace Cydemex.Tests.Configuration
                 Directory.CreateDirectory(target);
                 manager.RenameTargetPath(manager.GetCompleteFolderPath(css), target);
                 Assert.Equal(new byte[] { 1, 2, 3 }, manager.GetFile(root + "\\Mall02", "bilder\\logo.png"));
+                // A target folder that does not exist yet is created.
+                manager.RenameTargetPath(manager.GetCompleteFolderPath(css), manager.GetCompleteFolderPath(root + "\\Mall03"));
+                Assert.Equal(new byte[] { 1, 2, 3 }, manager.GetFile(root + "\\Mall03", "bilder\\logo.png"));
 
                 manager.DeleteFile(css, "mall.css");
                 Assert.False(manager.FileExist(css, "mall.css"));

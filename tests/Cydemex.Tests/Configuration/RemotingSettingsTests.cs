@@ -162,6 +162,12 @@ namespace Cydemex.Tests.Configuration
                 Assert.Contains("EntreWebb", Assert.Throws<Exception>(() => Lookup("e", RemotingSettings.DelSystem.CydemexEntre, "5.0", "app01", "extern")).Message);
                 Assert.Contains("ALB-noder", Assert.Throws<Exception>(() => Lookup("f", RemotingSettings.DelSystem.CydemexTidterminalWebServices, "6.1", "app01", "www")).Message);
                 Assert.Equal("intra", RemotingSettingClientManagement.GetRemoteServerSettings(new RemotingVersion("Intranät", "x", "x", "0", RemotingSettings.DelSystem.CydemexEntre), true).RemoteServers.Single().Server);
+                // A lookup by name and one by system, version, machine and host header are cached apart,
+                // and so are lookups under the same name on another machine.
+                var webb = new RemotingVersion("Intranät", "www", "webb01", "5.2.1", RemotingSettings.DelSystem.CydemexEntre);
+                Assert.Equal("intra", RemotingSettingClientManagement.GetRemoteServerSettings(webb, true).RemoteServers.Single().Server);
+                Assert.Equal("webb5", RemotingSettingClientManagement.GetRemoteServerSettings(webb).RemoteServers.Single().Server);
+                Assert.Equal("entre5", Lookup("a", RemotingSettings.DelSystem.CydemexEntre, "5.2.1", "app01", "www"));
                 Assert.Null(RemotingSettingClientManagement.FindRemoteServerSetting(new RemotingVersion("x", "x", "4.0", RemotingSettings.DelSystem.CydemexEntre), settings.RemoteServerSettingsList.Take(1).ToList()));
             }
         }

@@ -32,6 +32,7 @@ namespace Cydemex.Tests.Configuration
             Assert.Equal(VersionSettings.DefaultTcpPort, initial.DefaultInstanceVersionSettings.TcpPort);
 
             initial.ServiceTcpPort = 10100;
+            initial.ServiceBindToIP = "127.0.0.2";
             initial.VersionSettingsList.Add(new VersionSettings("Lön 5.2", "/opt/tjänster/lön", 10102, "127.0.0.1"));
             initial.SaveSettings(file);
 
@@ -46,6 +47,8 @@ namespace Cydemex.Tests.Configuration
             clone.VersionSettingsList[1].Name = "Lön 5.3";
             Assert.Equal("Lön 5.2", loaded.VersionSettingsList[1].Name);
             Assert.Equal(lon.Guid, clone.VersionSettingsList[1].Guid);
+            Assert.Equal("127.0.0.2", clone.ServiceBindToIP);
+            Assert.Equal(ServicesSettings.CurrentConfigVersion, clone.ConfigVersion);
         }
 
         [Fact]
@@ -53,9 +56,11 @@ namespace Cydemex.Tests.Configuration
         {
             string file = Path.Combine(folder, ServicesSettings.FileName);
             ServicesSettings settings = ServicesSettings.CreateInitialConfig();
+            settings.SaveSettings(file);
             settings.VersionSettingsList.Add(settings.DefaultInstanceVersionSettings.Clone());
             Assert.Contains("samma GUID", Assert.Throws<ManagementException>(() => settings.SaveSettings(file)).Message);
-            Assert.Throws<ManagementException>(() => ServicesSettings.LoadSettings(file));
+            // The refused save leaves the file as it was.
+            Assert.Single(ServicesSettings.LoadSettings(file).VersionSettingsList);
 
             settings.VersionSettingsList[1] = new VersionSettings("Default", "/opt/annan", 10103);
             Assert.Contains("samma namn", Assert.Throws<ManagementException>(() => ServicesSettings.ValidateSettings(settings)).Message);

@@ -312,14 +312,18 @@ namespace Cydemex.TalroZa.Server.Configuration.RekrytSettings
                     return _settings;
                 }
                 string configFilePath = GetConfigFilePath();
-                if (!File.Exists(configFilePath))
+                // With the administration database in use the settings are kept under "ARCONFIG",
+                // where SaveConfiguration and ImportSettingToDatabaseFromFile put them.
+                byte[] databaseSettings = PersistentManager.UseAdministrationDatabase ? PersistentManager.Instance().LoadSettings("ARCONFIG") : null;
+                bool inDatabase = databaseSettings != null && databaseSettings.Length > 0;
+                if (!inDatabase && !File.Exists(configFilePath))
                 {
                     _settings = CreateDefaultConfigurations();
 
                 }
-                else if (File.Exists(configFilePath))
+                else if (inDatabase || File.Exists(configFilePath))
                 {
-                    using (Stream fstream = File.Open(configFilePath, FileMode.Open, FileAccess.Read))
+                    using (Stream fstream = inDatabase ? (Stream)new MemoryStream(databaseSettings) : File.Open(configFilePath, FileMode.Open, FileAccess.Read))
                     {
 
                         lock (_serializer)
@@ -739,8 +743,9 @@ namespace Cydemex.TalroZa.Server.Configuration.RekrytSettings
         public void ExportSettingToFileFromDatabase()
         {
             byte[] buffer = PersistentManager.Instance().LoadSettings("ARCONFIG");
-            // An empty buffer leaves any existing config file as it is; files are still exported.
-            if (buffer.Length > 0)
+            // No stored row (null) or an empty buffer leaves any existing config file as it is;
+            // files are still exported.
+            if (buffer != null && buffer.Length > 0)
             {
                 string FileName = GetConfigFilePath();
                 if (!Directory.Exists(Path.GetDirectoryName(FileName)))
@@ -808,9 +813,9 @@ namespace Cydemex.TalroZa.Server.Configuration.RekrytSettings
         {
             if (PersistentManager.UseAdministrationDatabase == false)
             {
-                // Directory.Delete throws if targetPath does not exist; the target is emptied
-                // before copying.
-                Directory.Delete(targetPath, true);
+                // An existing target is emptied before copying.
+                if (Directory.Exists(targetPath))
+                    Directory.Delete(targetPath, true);
                 Directory.CreateDirectory(targetPath);
                 /*
                  * Copy from directory...

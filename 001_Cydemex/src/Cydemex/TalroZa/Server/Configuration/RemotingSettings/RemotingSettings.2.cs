@@ -375,8 +375,13 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
             {
                 try
                 {
-                    // Despite the name, this is true when the current config file is missing.
-                    bool newConfigFileExist = !File.Exists(GetConfigFilename(system));
+                    // With the administration database in use the settings are kept under
+                    // "ENTREREMOTINGCONFIG", where ImportSettingToDatabaseFromFile puts them.
+                    var databaseSettings = PersistentManager.UseAdministrationDatabase ? PersistentManager.Instance().LoadSettings(GetEntreEnvironment(system)) : null;
+                    bool inDatabase = databaseSettings != null && databaseSettings.Length > 0;
+                    // Despite the name, this is true when neither the database nor the current
+                    // config file holds the settings.
+                    bool newConfigFileExist = !inDatabase && !File.Exists(GetConfigFilename(system));
 
                     if (newConfigFileExist)
                     {
@@ -396,7 +401,7 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
                     }
                     else
                     {
-                        using (var configFileStream = new FileStream(GetConfigFilename(system), FileMode.Open, FileAccess.Read))
+                        using (var configFileStream = inDatabase ? (Stream)new MemoryStream(databaseSettings) : new FileStream(GetConfigFilename(system), FileMode.Open, FileAccess.Read))
                         {
                             lock (serializer)
                             {
@@ -595,11 +600,11 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
 
             var setting = PersistentManager.Instance().LoadSettings(GetEntreEnvironment(m_System));
 
-            // An empty database result leaves the file untouched.
-            if (setting.Length > 0)
+            // No stored row (null) or an empty database result leaves the file untouched.
+            if (setting != null && setting.Length > 0)
             {
-                // OpenWrite does not truncate, so a shorter payload leaves old trailing bytes.
-                using (var fileStream = File.OpenWrite(fileNameConsumer))
+                // Create truncates an existing file, so no old trailing bytes remain.
+                using (var fileStream = File.Create(fileNameConsumer))
                 {
                     fileStream.Write(setting, 0, setting.Length);
                 }

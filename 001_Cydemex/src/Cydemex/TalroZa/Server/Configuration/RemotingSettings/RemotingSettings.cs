@@ -190,22 +190,25 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
         private static Dictionary<String, CacheEntry> simpleData = new Dictionary<string, CacheEntry>();
 
         /// <summary>
-        /// Entries are keyed by RemotingVersion.ToString(), so two versions with the same text
-        /// share one cache entry. A null version gets a throwaway entry that is never stored.
+        /// Entries are keyed by what the lookup matches on: the name when looking up by name, else
+        /// system, version, machine name and host header. A null version gets a throwaway entry
+        /// that is never stored. CleanupCachedSettings replaces the dictionary under the same lock,
+        /// so every caller reads and fills the current one.
         /// </summary>
-        private static CacheEntry GetFencedData(RemotingVersion remotingVersion)
+        private static CacheEntry GetFencedData(RemotingVersion remotingVersion, bool getConnectorByName)
         {
-            lock (simpleData)
+            lock (locker)
             {
                 if (null != remotingVersion)
                 {
-                    if (!simpleData.ContainsKey(remotingVersion.ToString()))
+                    string key = getConnectorByName ? "Namn:" + remotingVersion.Name : string.Join("|", remotingVersion.System, remotingVersion.Version, remotingVersion.MachineName, remotingVersion.Hostheader);
+                    if (!simpleData.ContainsKey(key))
                     {//Finns inte RemotingVersion i Dictionary
                         //Sätt referensen i Dictionary'n till en ny class
-                        simpleData.Add(remotingVersion.ToString(), new RemotingSettingClientManagement.CacheEntry());
+                        simpleData.Add(key, new RemotingSettingClientManagement.CacheEntry());
                     }
                     //eftersom klassen finns i Dictionary'n så skall denna nu alltid kunna  hämtas med rätt Key
-                    return simpleData[remotingVersion.ToString()];
+                    return simpleData[key];
                 }
                 return new RemotingSettingClientManagement.CacheEntry();
             }
@@ -318,7 +321,7 @@ namespace Cydemex.TalroZa.Server.Configuration.RemotingSettings
 
             // Each version has its own lock, so lookups for different versions do not wait for
             // each other. Two callers with the same version search only once.
-            CacheEntry fenced = GetFencedData(DependentBinPath);
+            CacheEntry fenced = GetFencedData(DependentBinPath, getConnectorByName);
 
             lock (fenced.fenceLocker)
             {

@@ -128,19 +128,18 @@ namespace Cydemex.TalroZa.Server.Configuration.TalroZaServicesSettings
         }
 
         /// <summary>
-        /// The file is overwritten in ISO-8859-1 encoding.
+        /// The file is overwritten in ISO-8859-1 encoding. Validation runs first, so settings with
+        /// duplicate names or GUIDs throw and leave the file as it was.
         /// </summary>
         public void SaveSettings(string filename)
         {
+            ValidateSettings(this);
+
             using (System.IO.StreamWriter wResults = new System.IO.StreamWriter(filename, false, System.Text.Encoding.GetEncoding("iso-8859-1")))
             {
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(TalroZaServicesSettings));
                 serializer.Serialize(wResults, this);
             }
-
-            // Validation runs after writing, so a file with duplicate names or GUIDs is already on
-            // disk when the exception is thrown.
-            ValidateSettings(this);
         }
 
         /// <summary>
@@ -177,13 +176,15 @@ namespace Cydemex.TalroZa.Server.Configuration.TalroZaServicesSettings
         }
 
         /// <summary>
-        /// ConfigVersion and ServiceBindToIP are not copied, so the clone carries the constructor
-        /// values for them.
+        /// Every setting is copied, and each version is cloned, so the clone's list can change on
+        /// its own.
         /// </summary>
         public TalroZaServicesSettings Clone()
         {
             TalroZaServicesSettings talroZaServicesSettings = new TalroZaServicesSettings();
+            talroZaServicesSettings.ConfigVersion = this.ConfigVersion;
             talroZaServicesSettings.ServiceTcpPort = this.ServiceTcpPort;
+            talroZaServicesSettings.ServiceBindToIP = this.ServiceBindToIP;
             talroZaServicesSettings.VersionSettingsList = new System.Collections.Generic.List<VersionSettings>();
             
             foreach (VersionSettings vSettings in this.VersionSettingsList)
