@@ -602,9 +602,9 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
 
             MyConnection.UserID = user;
             MyConnection.DataSource = server;
-            // Keeps the password readable in ConnectionString after the connection opens, which
-            // CreateConnectionString relies on only indirectly through the stored fields.
-            MyConnection.PersistSecurityInfo = true;
+            // The password is dropped from an opened connection's ConnectionString;
+            // CreateConnectionString builds each string from the stored fields.
+            MyConnection.PersistSecurityInfo = false;
             MyConnection.InitialCatalog = database;
             MyConnection.Password = password;
 
