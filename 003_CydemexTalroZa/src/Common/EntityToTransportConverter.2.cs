@@ -275,8 +275,8 @@ namespace Cydemex.TalroZa.Common
 							row.Delete();
 							continue;
 						}
-					// Unchanged and other states only write a trace. entity stays null in that
-					// case.
+					// Unchanged and other states start an error trace, which throws, so UpdateEntity
+					// is never reached with a null entity.
 					case DataRowState.Unchanged:
 
 					default:
