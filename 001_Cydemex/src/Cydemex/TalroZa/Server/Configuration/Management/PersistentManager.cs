@@ -611,6 +611,15 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
             return MyConnection.ConnectionString;
         }
 
+        /// <summary>
+        /// A LIKE pattern matching every path that starts with path; its [ % _ are matched as
+        /// themselves.
+        /// </summary>
+        private static string LikePrefix(string path)
+        {
+            return path.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + '%';
+        }
+
         private string CreateConnectionString()
         {
             // An empty catalog connects to the login's default database, used before the
@@ -797,7 +806,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     // Matches every path starting with p; the returned entries have
                     // serverDataFolder and one separator cut off, e.g. folder C:\D with C:\D\a.txt
                     // yields a.txt. A path shorter than that prefix makes Substring throw.
-                    sqlcmd.Parameters.AddWithValue("@PATH", string.Format("{0}%", p.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]")));
+                    sqlcmd.Parameters.AddWithValue("@PATH", LikePrefix(p));
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         adapter.SelectCommand = sqlcmd;
@@ -867,7 +876,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     sb.AppendLine("delete from FILES where PATH like @TARGETPATH");
                     using (SqlCommand sqlcmd = new SqlCommand(sb.ToString(), sqlCon, transaction))
                     {
-                        sqlcmd.Parameters.AddWithValue("@TARGETPATH", targetPath.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + '%');
+                        sqlcmd.Parameters.AddWithValue("@TARGETPATH", LikePrefix(targetPath));
                         sqlcmd.ExecuteNonQuery();
                     }
                     StringBuilder sb2 = new StringBuilder();
@@ -880,7 +889,7 @@ namespace Cydemex.TalroZa.Server.Configuration.Management
                     using (SqlCommand sqlcmd = new SqlCommand(sb2.ToString(), sqlCon, transaction))
                     {
                         sqlcmd.Parameters.AddWithValue("@SOURCEPATH", sourcePath);
-                        sqlcmd.Parameters.AddWithValue("@SOURCEPATHTHENWILDCARD", sourcePath.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + '%');
+                        sqlcmd.Parameters.AddWithValue("@SOURCEPATHTHENWILDCARD", LikePrefix(sourcePath));
                         sqlcmd.Parameters.AddWithValue("@TARGETPATH", targetPath);
                         sqlcmd.ExecuteNonQuery();
                     }
